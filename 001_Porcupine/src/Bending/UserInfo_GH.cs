@@ -3,7 +3,6 @@ using Porcupine.Properties;
 using System;
 using System.Collections.Generic;
 using Porcupine.Core;
-using Porcupine.Core.Exception;
 
 namespace Porcupine.Bending
 {

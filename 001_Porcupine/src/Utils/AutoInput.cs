@@ -16,7 +16,7 @@ namespace Porcupine.Utils
         public AutoInput()
           : base("AutoInput", "autoinput",
               "autoinputer",
-              "Porcupiune", "Utils")
+              "Porcupine", "Utils")
         {
         }
 

@@ -41,14 +41,14 @@ namespace Porcupine.Utils
             m_attributes = new DALDELORComponentColor(this);
         }
         /// <summary>
-        /// Only input 0 is read here, so the robot selector decides which table set is output and
-        /// the other inputs have no effect.
+        /// Only TableNum (input 2) is read here: it decides which table set is output, and the
+        /// other inputs have no effect.
         /// </summary>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             int num = 0;
-            // With no value on input 0 the solve stops and sets no output.
-            if (!DA.GetData(0, ref num)) return;
+            // With no value on TableNum the solve stops and sets no output.
+            if (!DA.GetData(2, ref num)) return;
 
             // Any index outside 0 to 4 falls through every branch and outputs this empty mesh.
             Rhino.Geometry.Mesh tableSet = new Mesh();

@@ -133,7 +133,7 @@ namespace Porcupine.Core.Utils
     /// and 1. An empty list throws in Min. When all values are equal the length is zero and every
     /// result is NaN.
     /// </summary>
-    public static void Remap(List<double> x, Interval y, out List<double> outRemap)
+    public static void Remap(List<double> x, Interval y, ref List<double> outRemap)
     {
       //Remaps a list a double to an Interval of doubles
 
@@ -161,7 +161,7 @@ namespace Porcupine.Core.Utils
     /// curves are placed on path {i}. When the total item counts differ, the output is empty.
     /// </summary>
     public static void MatchByIndex(DataTree<int> ind, DataTree<Rhino.Geometry.Curve> crv,
-        out DataTree<Rhino.Geometry.Curve> grouped)
+        ref DataTree<Rhino.Geometry.Curve> grouped)
     {
       ind.RenumberPaths();
       List<int> indices = ind.AllData();
@@ -190,7 +190,7 @@ namespace Porcupine.Core.Utils
     /// Outputs one point per input branch, in sequence on path {0}. The lookup uses GH_Path(i), so
     /// branch paths must already be {0}, {1} and so on. An empty branch gives a NaN point.
     /// </summary>
-    public static void PointAverage(DataTree<Point3d> pts, out DataTree<Point3d> average)
+    public static void PointAverage(DataTree<Point3d> pts, ref DataTree<Point3d> average)
     {
       Grasshopper.DataTree<Rhino.Geometry.Point3d> points = new Grasshopper.DataTree<Rhino.Geometry.Point3d>();
 
@@ -255,7 +255,7 @@ namespace Porcupine.Core.Utils
     /// Orders branches by the Z of the start point of each branch's first curve, highest first.
     /// Branch paths must be {0}..{n-1}, and every branch needs at least one curve.
     /// </summary>
-    public static void OrderPaths(DataTree<Curve> curves, out DataTree<Curve> newC)
+    public static void OrderPaths(DataTree<Curve> curves, ref DataTree<Curve> newC)
     {
       var crv = curves;
       Grasshopper.DataTree<Rhino.Geometry.Curve> crvList = new Grasshopper.DataTree<Rhino.Geometry.Curve>();
@@ -303,7 +303,7 @@ namespace Porcupine.Core.Utils
     /// the seed. The caller's tree is flattened in place to {0}, and groups come out on {0;g}.
     /// </summary>
     public static void PointGroup(DataTree<Point3d> P, double D,
-        out DataTree<Point3d> groups, out DataTree<int> groupInd)
+        ref DataTree<Point3d> groups, ref DataTree<int> groupInd)
     {
       P.Flatten(new GH_Path(0));
 
