@@ -1,7 +1,9 @@
 // The example host: does Grasshopper's part for the Porcupine plug-in through the stand-ins, and
 // no more. It loads Porcupine.gha from the plug-in's build output, prints the assembly info, runs
-// each GH_AssemblyPriority, lists every component and draws them all onto canvas.png.
+// each GH_AssemblyPriority, lists every component and draws them all onto canvas.png. Given a
+// file of rod points (one x,y,z a line), it also solves the Bending tab's definition on that rod.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -9,10 +11,12 @@ using System.Linq;
 using System.Reflection;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Rhino.Geometry;
 
 static class Program
 {
-  static void Main()
+  static void Main(string[] args)
   {
     string gha = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_Porcupine/bin/Debug/net48/Porcupine.gha"));
     // Like Grasshopper, resolve the plug-in's own dependencies from its folder.
@@ -54,5 +58,66 @@ static class Program
       bitmap.Save("canvas.png", ImageFormat.Png);
     }
     Console.WriteLine("wrote canvas.png");
+
+    if (args.Length > 0) Bending(asm, args[0]);
+  }
+
+  /// <summary>Wires CurveRebuilder -> AngleComputation -> AnglePrediction -> FabSettings ->
+  /// PlaneComputation and UserInfo as a user would, solves, and prints each output.</summary>
+  static void Bending(Assembly asm, string pointsFile)
+  {
+    var points = File.ReadAllLines(pointsFile).Where(l => l.Trim().Length > 0)
+      .Select(l => l.Split(',').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray())
+      .Select(v => new Point3d(v[0], v[1], v[2]));
+    var doc = new GH_Document();
+    Func<string, GH_Component> add = name =>
+    {
+      var c = (GH_Component)Activator.CreateInstance(asm.GetType("Porcupine.Bending." + name));
+      doc.AddObject(c, false);
+      return c;
+    };
+    var rebuilder = add("CurveRebuilder_GH");
+    var angles = add("AngleComputation_GH");
+    var prediction = add("AnglePrediction_GH");
+    var settings = add("FabSettings_GH");
+    var planes = add("PlaneComputation_GH");
+    var info = add("UserInfo_GH");
+    rebuilder.Params.Input[0].AddVolatileData(new GH_Path(0), 0, new PolylineCurve(points));
+    angles.Params.Input[0].AddSource(rebuilder.Params.Output[0]);
+    prediction.Params.Input[0].AddSource(angles.Params.Output[0]);
+    prediction.Params.Input[1].AddSource(angles.Params.Output[1]);
+    settings.Params.Input[1].AddSource(rebuilder.Params.Output[0]);
+    planes.Params.Input[0].AddSource(prediction.Params.Output[0]);
+    planes.Params.Input[1].AddSource(prediction.Params.Output[1]);
+    planes.Params.Input[2].AddSource(settings.Params.Output[0]);
+    info.Params.Input[0].AddSource(settings.Params.Output[0]);
+    doc.NewSolution(false);
+
+    foreach (var c in new[] { rebuilder, angles, prediction, settings, planes, info })
+    {
+      Console.WriteLine($"\n{c.Name}");
+      foreach (var m in c.RuntimeMessages(GH_RuntimeMessageLevel.Error).Concat(c.RuntimeMessages(GH_RuntimeMessageLevel.Warning)))
+        Console.WriteLine($"  ! {m}");
+      foreach (var output in c.Params.Output)
+        for (int b = 0; b < output.VolatileData.Paths.Count; b++)
+          Console.WriteLine($"  {output.Name} {output.VolatileData.Paths[b]}: " +
+            string.Join("; ", output.VolatileData.Branches[b].Select(g => Format(g.ScriptVariable()))));
+    }
+  }
+
+  static string Format(object value)
+  {
+    Func<double, string> n = x => Math.Round(x, 3).ToString(System.Globalization.CultureInfo.InvariantCulture);
+    Func<Point3d, string> pt = p => $"({n(p.X)}, {n(p.Y)}, {n(p.Z)})";
+    switch (value)
+    {
+      case double d: return n(d);
+      case Line l: return $"{pt(l.From)}-{pt(l.To)}";
+      case Plane p: return $"plane at {pt(p.Origin)} x {pt(new Point3d(p.XAxis.X, p.XAxis.Y, p.XAxis.Z))}";
+      case Polyline pl: return "polyline " + string.Join(" ", pl.Select(pt));
+      case Mesh m: return $"mesh of {m.Vertices.Count} vertices, {m.Faces.Count} faces";
+      case string s: return s.Replace("\n", "\n    ");
+      default: return value?.GetType().Name ?? "null";
+    }
   }
 }

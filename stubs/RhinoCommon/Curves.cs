@@ -57,16 +57,174 @@ namespace Rhino.Geometry
     public bool IsArc() { return this is ArcCurve; }
 
     public virtual NurbsCurve ToNurbsCurve() { throw Later("issue 4 (Bend_Vizualization)"); }
-    public double GetLength() { throw Later("issue 5 (Forming)"); }
-    public bool ClosestPoint(Point3d testPoint, out double t) { throw Later("issue 3 (Bending)"); }
-    public Vector3d[] DerivativeAt(double t, int derivativeCount, CurveEvaluationSide side) { throw Later("issue 3 (Bending)"); }
-    public double[] DivideByCount(int segmentCount, bool includeEnds) { throw Later("issue 5 (Forming)"); }
+
+    /// <summary>The curve's own points when it is made of straight pieces, else null.</summary>
+    internal virtual Polyline AsPolyline() { return null; }
+    /// <summary>The piece between two native parameters, of the same kind where it can be.</summary>
+    internal abstract Curve SubCurve(double s0, double s1);
+
+    /// <summary>Sample points with their native parameters and running arc length.</summary>
+    internal List<(double s, Point3d p, double length)> LengthTable()
+    {
+      var table = new List<(double, Point3d, double)>();
+      double length = 0;
+      Point3d last = Point3d.Unset;
+      foreach (double s in SampleParameters())
+      {
+        var p = Evaluate(s);
+        if (table.Count > 0) length += p.DistanceTo(last);
+        table.Add((s, p, length));
+        last = p;
+      }
+      return table;
+    }
+
+    /// <summary>The native parameter at the given arc length from the start.</summary>
+    internal double LengthParameter(double length)
+    {
+      var table = LengthTable();
+      for (int i = 1; i < table.Count; i++)
+        if (table[i].length >= length)
+        {
+          double span = table[i].length - table[i - 1].length;
+          double f = span > 0 ? (length - table[i - 1].length) / span : 0;
+          return table[i - 1].s + f * (table[i].s - table[i - 1].s);
+        }
+      return NativeDomain.T1;
+    }
+
+    public double GetLength() { var table = LengthTable(); return table[table.Count - 1].length; }
+
+    /// <summary>The parameter of the nearest point: the nearest chord of the sampling, then a
+    /// golden-section search on the curve around it.</summary>
+    public bool ClosestPoint(Point3d testPoint, out double t)
+    {
+      var table = LengthTable();
+      double best = double.MaxValue;
+      int nearest = 0;
+      for (int i = 0; i + 1 < table.Count; i++)
+      {
+        Vector3d d = table[i + 1].p - table[i].p;
+        double f = d.SquareLength > 0 ? Math.Max(0, Math.Min(1, Vector3d.Dot(testPoint - table[i].p, d) / d.SquareLength)) : 0;
+        double dist = testPoint.DistanceTo(table[i].p + d * f);
+        if (dist < best) { best = dist; nearest = i; }
+      }
+      double a = table[Math.Max(0, nearest - 1)].s, b = table[Math.Min(table.Count - 1, nearest + 2)].s, g = (Math.Sqrt(5) - 1) / 2;
+      for (int k = 0; k < 60; k++)
+      {
+        double c = b - g * (b - a), e = a + g * (b - a);
+        if (testPoint.DistanceTo(Evaluate(c)) < testPoint.DistanceTo(Evaluate(e))) b = e; else a = c;
+      }
+      t = FromNative((a + b) / 2);
+      return true;
+    }
+
+    /// <summary>{point, first derivative}; Below and Above take the span on that side of t, and an
+    /// end of the curve takes its own span.</summary>
+    public Vector3d[] DerivativeAt(double t, int derivativeCount, CurveEvaluationSide side)
+    {
+      double s = ToNative(t), h = 1e-7 * Math.Max(1, NativeDomain.Length);
+      double a = s - h, b = s + h;
+      if (side == CurveEvaluationSide.Below || b > NativeDomain.T1) b = s;
+      if (side == CurveEvaluationSide.Above || a < NativeDomain.T0) a = s;
+      if (a == b) { a = Math.Max(NativeDomain.T0, s - h); b = Math.Min(NativeDomain.T1, s + h); }
+      Vector3d d = (Evaluate(b) - Evaluate(a)) / (b - a) * (NativeDomain.Length / Domain.Length);
+      var p = Evaluate(s);
+      return new[] { new Vector3d(p.X, p.Y, p.Z), d };
+    }
+
+    /// <summary>Parameters at equal arc length; a closed curve does not repeat its start.</summary>
+    public double[] DivideByCount(int segmentCount, bool includeEnds)
+    {
+      if (segmentCount < 1) return null;
+      double length = GetLength();
+      int last = IsClosed || !includeEnds ? segmentCount - 1 : segmentCount;
+      var result = new List<double>();
+      for (int k = includeEnds ? 0 : 1; k <= last; k++)
+        result.Add(FromNative(LengthParameter(length * k / segmentCount)));
+      return result.ToArray();
+    }
+
     public Point3d[] DivideEquidistant(double distance) { throw Later("issue 7 (Contouring)"); }
-    public bool IsPolyline() { throw Later("issue 3 (Bending)"); }
-    public bool TryGetPolyline(out Polyline polyline) { throw Later("issue 3 (Bending)"); }
-    public PolylineCurve ToPolyline(double tolerance, double angleTolerance, double minimumLength, double maximumLength) { throw Later("issue 3 (Bending)"); }
-    public Curve Extend(CurveEnd side, double length, CurveExtensionStyle style) { throw Later("issue 3 (Bending)"); }
-    public Curve Trim(CurveEnd side, double length) { throw Later("issue 3 (Bending)"); }
+    public bool IsPolyline() { return AsPolyline() != null; }
+    public bool TryGetPolyline(out Polyline polyline)
+    {
+      polyline = AsPolyline();
+      return polyline != null;
+    }
+
+    /// <summary>Vertices placed along the curve: each segment is as long as the curve stays within
+    /// tolerance of it, but no shorter than minimumLength (a short last piece joins the one before)
+    /// and no longer than maximumLength.</summary>
+    public PolylineCurve ToPolyline(double tolerance, double angleTolerance, double minimumLength, double maximumLength)
+    {
+      var pts = SampleParameters(256).Select(Evaluate).ToList();
+      var vertices = new List<Point3d> { pts[0] };
+      int i = 0;
+      while (i < pts.Count - 1)
+      {
+        int best = i + 1;
+        for (int j = i + 1; j < pts.Count; j++)
+        {
+          double chord = pts[i].DistanceTo(pts[j]);
+          if (chord > maximumLength) break;
+          var line = new Line(pts[i], pts[j]);
+          double deviation = 0;
+          for (int k = i + 1; k < j; k++)
+          {
+            Vector3d d = line.Direction;
+            double f = Vector3d.Dot(pts[k] - line.From, d) / d.SquareLength;
+            deviation = Math.Max(deviation, pts[k].DistanceTo(line.PointAt(f)));
+          }
+          if (deviation > tolerance && pts[i].DistanceTo(pts[best]) >= minimumLength) break;
+          best = j;
+        }
+        vertices.Add(pts[best]);
+        i = best;
+      }
+      if (vertices.Count > 2 && vertices[vertices.Count - 1].DistanceTo(vertices[vertices.Count - 2]) < minimumLength)
+        vertices.RemoveAt(vertices.Count - 2);
+      return new PolylineCurve(vertices);
+    }
+
+    /// <summary>A PolyCurve of this curve and a straight piece along the tangent at that end.</summary>
+    public Curve Extend(CurveEnd side, double length, CurveExtensionStyle style)
+    {
+      var parts = this is PolyCurve pc ? pc.segments.Select(c => c.Copy()).ToList() : new List<Curve> { Copy() };
+      if (side == CurveEnd.End || side == CurveEnd.Both)
+      {
+        Vector3d tangent = DerivativeAt(Domain.T1, 1, CurveEvaluationSide.Below)[1];
+        tangent.Unitize();
+        parts.Add(new LineCurve(new Line(PointAtEnd, PointAtEnd + tangent * length)));
+      }
+      if (side == CurveEnd.Start || side == CurveEnd.Both)
+      {
+        Vector3d tangent = DerivativeAt(Domain.T0, 1, CurveEvaluationSide.Above)[1];
+        tangent.Unitize();
+        parts.Insert(0, new LineCurve(new Line(PointAtStart - tangent * length, PointAtStart)));
+      }
+      return new PolyCurve(parts);
+    }
+
+    /// <summary>Cuts that arc length off that end; null when nothing would be left.</summary>
+    public Curve Trim(CurveEnd side, double length)
+    {
+      double total = GetLength();
+      if (length >= total) return null;
+      double s0 = side == CurveEnd.Start ? LengthParameter(length) : NativeDomain.T0;
+      double s1 = side == CurveEnd.End ? LengthParameter(total - length) : NativeDomain.T1;
+      return SubCurve(s0, s1);
+    }
+
+    /// <summary>The vertices of a straight-piece curve between two native parameters.</summary>
+    internal List<Point3d> PiecePoints(double s0, double s1)
+    {
+      var pts = new List<Point3d> { Evaluate(s0) };
+      pts.AddRange(Breaks.Where(b => b > s0 && b < s1).Select(Evaluate));
+      pts.Add(Evaluate(s1));
+      return pts;
+    }
+
     public Curve[] DuplicateSegments() { throw Later("issue 4 (Bend_Vizualization)"); }
     public bool MakeClosed(double tolerance) { throw Later("issue 7 (Contouring)"); }
     public Curve Fit(int degree, double fitTolerance, double angleTolerance) { throw Later("issue 7 (Contouring)"); }
@@ -99,6 +257,8 @@ namespace Rhino.Geometry
       return new Line(points[i], points[i + 1]).PointAt(s - i);
     }
     internal override Curve Copy() { return new PolylineCurve(points) { Domain = Domain }; }
+    internal override Polyline AsPolyline() { return new Polyline(points); }
+    internal override Curve SubCurve(double s0, double s1) { return new PolylineCurve(PiecePoints(s0, s1)); }
     public override bool Transform(Transform xform)
     {
       for (int i = 0; i < points.Count; i++) { var p = points[i]; p.Transform(xform); points[i] = p; }
@@ -115,6 +275,8 @@ namespace Rhino.Geometry
     internal override double[] Breaks => new[] { 0, line.Length };
     internal override Point3d Evaluate(double s) { return line.Length == 0 ? line.From : line.PointAt(s / line.Length); }
     internal override Curve Copy() { return new LineCurve(line) { Domain = Domain }; }
+    internal override Polyline AsPolyline() { return new Polyline { line.From, line.To }; }
+    internal override Curve SubCurve(double s0, double s1) { return new LineCurve(new Line(Evaluate(s0), Evaluate(s1))); }
     public override bool Transform(Transform xform) { return line.Transform(xform); }
   }
 
@@ -155,6 +317,13 @@ namespace Rhino.Geometry
     }
     internal override Curve Copy() { return new NurbsCurve(degree, cvs) { Domain = Domain }; }
     public override NurbsCurve ToNurbsCurve() { return (NurbsCurve)Copy(); }
+    internal override Polyline AsPolyline() { return degree == 1 ? new Polyline(cvs) : null; }
+    /// <summary>Exact for degree 1; a higher degree comes back as a fine degree-1 approximation.</summary>
+    internal override Curve SubCurve(double s0, double s1)
+    {
+      var pts = degree == 1 ? PiecePoints(s0, s1) : Enumerable.Range(0, 257).Select(k => Evaluate(s0 + (s1 - s0) * k / 256)).ToList();
+      return Create(false, 1, pts);
+    }
     public override bool Transform(Transform xform)
     {
       for (int i = 0; i < cvs.Count; i++) { var p = cvs[i]; p.Transform(xform); cvs[i] = p; }
@@ -189,6 +358,27 @@ namespace Rhino.Geometry
       return seg.Evaluate(seg.NativeDomain.ParameterAt(s - i));
     }
     internal override Curve Copy() { return new PolyCurve(segments.Select(c => c.Copy())) { Domain = Domain }; }
+    internal override Polyline AsPolyline()
+    {
+      var parts = segments.Select(c => c.AsPolyline()).ToList();
+      if (parts.Any(p => p == null)) return null;
+      var all = new Polyline(parts[0]);
+      foreach (var p in parts.Skip(1)) all.AddRange(p.Skip(1));
+      return all;
+    }
+    /// <summary>Keeps the pieces inside [s0, s1], cut at the ends; pieces of no length are dropped.</summary>
+    internal override Curve SubCurve(double s0, double s1)
+    {
+      var parts = new List<Curve>();
+      for (int i = 0; i < segments.Count; i++)
+      {
+        double a = Math.Max(s0, i), b = Math.Min(s1, i + 1);
+        if (b - a < 1e-9) continue;
+        var dom = segments[i].NativeDomain;
+        parts.Add(segments[i].SubCurve(dom.ParameterAt(a - i), dom.ParameterAt(b - i)));
+      }
+      return new PolyCurve(parts);
+    }
     public override bool Transform(Transform xform)
     {
       foreach (var c in segments) c.Transform(xform);
@@ -206,6 +396,12 @@ namespace Rhino.Geometry
     internal override double[] Breaks => new[] { 0, angle };
     internal override Point3d Evaluate(double s) { return plane.Origin + plane.XAxis * (radius * Math.Cos(s)) + plane.YAxis * (radius * Math.Sin(s)); }
     internal override Curve Copy() { return new ArcCurve(plane, radius, angle) { Domain = Domain }; }
+    internal override Curve SubCurve(double s0, double s1)
+    {
+      var p = plane;
+      p.Rotate(s0, p.ZAxis);
+      return new ArcCurve(p, radius, s1 - s0);
+    }
     public override bool Transform(Transform xform)
     {
       var o = plane.Origin; o.Transform(xform); plane.Origin = o;

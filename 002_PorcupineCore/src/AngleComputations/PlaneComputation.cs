@@ -34,14 +34,13 @@ namespace Porcupine.Core.AngleComputations
         /// </summary>
         public void Compute()
         {
-            double tool_align = fab.tool_alignment;
-
             List<Plane> planes_1 = new List<Plane>();
             double remover = 90;
             List<double> z_diffs = fab.z_differences;
             var id_lens = fab.lengths;
             var id_slideOut = fab.slideOut;
             var tool = fab.ToolSelection(fab.tools);
+            double tool_align = fab.tool_alignment;
             var toolSize = tool.Item2;
 
             // The tool alignment is shifted by 30. The result is then added away from zero,
