@@ -1,7 +1,8 @@
 // The example host: does Grasshopper's part for the Porcupine plug-in through the stand-ins, and
 // no more. It loads Porcupine.gha from the plug-in's build output, prints the assembly info, runs
 // each GH_AssemblyPriority, lists every component and draws them all onto canvas.png. Given a
-// file of rod points (one x,y,z a line), it also solves the Bending tab's definition on that rod.
+// file of rod points (one x,y,z a line), it also solves the Bending tab's definition on that rod
+// and draws Bend_Vizualization's preview of it onto preview.png.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -82,6 +83,7 @@ static class Program
     var settings = add("FabSettings_GH");
     var planes = add("PlaneComputation_GH");
     var info = add("UserInfo_GH");
+    var preview = add("Bend_Vizualization_GH");
     rebuilder.Params.Input[0].AddVolatileData(new GH_Path(0), 0, new PolylineCurve(points));
     angles.Params.Input[0].AddSource(rebuilder.Params.Output[0]);
     prediction.Params.Input[0].AddSource(angles.Params.Output[0]);
@@ -91,9 +93,13 @@ static class Program
     planes.Params.Input[1].AddSource(prediction.Params.Output[1]);
     planes.Params.Input[2].AddSource(settings.Params.Output[0]);
     info.Params.Input[0].AddSource(settings.Params.Output[0]);
+    preview.Params.Input[0].AddSource(angles.Params.Output[0]);
+    preview.Params.Input[1].AddSource(angles.Params.Output[1]);
+    preview.Params.Input[2].AddSource(rebuilder.Params.Output[1]);
+    preview.Params.Input[4].AddVolatileData(new GH_Path(0), 0, 10.0);
     doc.NewSolution(false);
 
-    foreach (var c in new[] { rebuilder, angles, prediction, settings, planes, info })
+    foreach (var c in new[] { rebuilder, angles, prediction, settings, planes, info, preview })
     {
       Console.WriteLine($"\n{c.Name}");
       foreach (var m in c.RuntimeMessages(GH_RuntimeMessageLevel.Error).Concat(c.RuntimeMessages(GH_RuntimeMessageLevel.Warning)))
@@ -103,6 +109,20 @@ static class Program
           Console.WriteLine($"  {output.Name} {output.VolatileData.Paths[b]}: " +
             string.Join("; ", output.VolatileData.Branches[b].Select(g => Format(g.ScriptVariable()))));
     }
+
+    // The viewport in plan view over the rod, 2 pixels a unit.
+    var box = new PolylineCurve(points).GetBoundingBox(true);
+    var world = new RectangleF((float)box.Min.X - 30, (float)box.Min.Y - 30, (float)(box.Max.X - box.Min.X) + 60, (float)(box.Max.Y - box.Min.Y) + 60);
+    using (var bitmap = new Bitmap((int)world.Width * 2, (int)world.Height * 2))
+    using (var graphics = Graphics.FromImage(bitmap))
+    {
+      graphics.Clear(Color.FromArgb(160, 160, 160));
+      var args = new GH_PreviewArgs(new Rhino.Display.DisplayPipeline(graphics, bitmap.Size, world), new Rhino.Display.RhinoViewport());
+      preview.DrawViewportMeshes(args);
+      preview.DrawViewportWires(args);
+      bitmap.Save("preview.png", ImageFormat.Png);
+    }
+    Console.WriteLine("\nwrote preview.png");
   }
 
   static string Format(object value)

@@ -56,7 +56,12 @@ namespace Rhino.Geometry
 
     public bool IsArc() { return this is ArcCurve; }
 
-    public virtual NurbsCurve ToNurbsCurve() { throw Later("issue 4 (Bend_Vizualization)"); }
+    /// <summary>Degree 1 through the vertices of a straight-piece curve; any other curve (an arc)
+    /// comes back as a fine degree-1 approximation.</summary>
+    public virtual NurbsCurve ToNurbsCurve()
+    {
+      return NurbsCurve.Create(false, 1, (IEnumerable<Point3d>)AsPolyline() ?? SampleParameters(64).Select(Evaluate));
+    }
 
     /// <summary>The curve's own points when it is made of straight pieces, else null.</summary>
     internal virtual Polyline AsPolyline() { return null; }
@@ -225,11 +230,44 @@ namespace Rhino.Geometry
       return pts;
     }
 
-    public Curve[] DuplicateSegments() { throw Later("issue 4 (Bend_Vizualization)"); }
+    /// <summary>A poly-curve's pieces, or a polyline's straight pieces, as separate curves.</summary>
+    public Curve[] DuplicateSegments()
+    {
+      if (this is PolyCurve pc) return pc.segments.SelectMany(c => c.DuplicateSegments()).ToArray();
+      var pl = AsPolyline();
+      if (pl != null) return pl.GetSegments().Select(l => (Curve)new LineCurve(l)).ToArray();
+      return new[] { Copy() };
+    }
     public bool MakeClosed(double tolerance) { throw Later("issue 7 (Contouring)"); }
     public Curve Fit(int degree, double fitTolerance, double angleTolerance) { throw Later("issue 7 (Contouring)"); }
     public static Curve[] JoinCurves(IEnumerable<Curve> inputCurves) { throw Later("issue 7 (Contouring)"); }
-    public static Curve CreateFilletCornersCurve(Curve curve, double radius, double tolerance, double angleTolerance) { throw Later("issue 4 (Bend_Vizualization)"); }
+    /// <summary>A PolyCurve of line pieces and, at each interior corner that turns by more than
+    /// angleTolerance, an arc of that radius tangent to both sides.</summary>
+    public static Curve CreateFilletCornersCurve(Curve curve, double radius, double tolerance, double angleTolerance)
+    {
+      var pl = curve.AsPolyline();
+      if (pl == null) return null;
+      var parts = new List<Curve>();
+      Point3d from = pl[0];
+      for (int i = 1; i < pl.Count - 1; i++)
+      {
+        Vector3d u = pl[i] - pl[i - 1], v = pl[i + 1] - pl[i];
+        double turn = Vector3d.VectorAngle(u, v);
+        if (!(turn > angleTolerance)) continue;
+        u.Unitize();
+        v.Unitize();
+        double d = radius * Math.Tan(turn / 2);
+        Point3d t1 = pl[i] - u * d;
+        Vector3d inward = v - u * Vector3d.Dot(u, v);
+        inward.Unitize();
+        Point3d centre = t1 + inward * radius;
+        if (t1.DistanceTo(from) > tolerance) parts.Add(new LineCurve(new Line(from, t1)));
+        parts.Add(new ArcCurve(new Plane(centre, t1 - centre, u), radius, turn));
+        from = pl[i] + v * d;
+      }
+      if (pl[pl.Count - 1].DistanceTo(from) > tolerance) parts.Add(new LineCurve(new Line(from, pl[pl.Count - 1])));
+      return new PolyCurve(parts);
+    }
   }
 
   public class Polyline : List<Point3d>
