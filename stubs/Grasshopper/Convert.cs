@@ -41,11 +41,11 @@ namespace Grasshopper.Kernel
       return true;
     }
 
-    /// <summary>A mesh passes as it is.</summary>
+    /// <summary>A mesh passes as it is; a Brep is meshed as a grid of about 400 quads.</summary>
     public static bool ToMesh(object data, ref Mesh rc, GH_Conversion conversion_level)
     {
       if (data is IGH_Goo goo) data = goo.ScriptVariable();
-      if (data is Brep) throw new NotSupportedException("This stand-in member comes with issue 6 (Analyser)");
+      if (data is Brep brep) data = Mesh.QuadRemeshBrep(brep, new QuadRemeshParameters { TargetQuadCount = 400 });
       if (!(data is Mesh mesh)) return false;
       rc = mesh;
       return true;

@@ -335,20 +335,22 @@ namespace Rhino.Geometry
     internal override Interval NativeDomain => new Interval(0, Spans);
     internal override double[] Breaks => Enumerable.Range(0, Spans + 1).Select(i => (double)i).ToArray();
     internal override List<double> SampleParameters(int perSpan = 32) { return base.SampleParameters(degree == 1 ? 1 : perSpan); }
-    double Knot(int i) { return Math.Max(0, Math.Min(Spans, i - degree)); }
-    /// <summary>De Boor's algorithm.</summary>
-    internal override Point3d Evaluate(double s)
+    internal override Point3d Evaluate(double s) { return DeBoor(cvs, degree, s); }
+    /// <summary>De Boor's algorithm on clamped uniform knots.</summary>
+    internal static Point3d DeBoor(IList<Point3d> cvs, int degree, double s)
     {
-      s = Math.Max(0, Math.Min(Spans, s));
-      int k = Math.Min(Spans - 1, (int)Math.Floor(s)) + degree;
+      int spans = cvs.Count - degree;
+      Func<int, double> knot = i => Math.Max(0, Math.Min(spans, i - degree));
+      s = Math.Max(0, Math.Min(spans, s));
+      int k = Math.Min(spans - 1, (int)Math.Floor(s)) + degree;
       var d = new Point3d[degree + 1];
       for (int j = 0; j <= degree; j++) d[j] = cvs[j + k - degree];
       for (int r = 1; r <= degree; r++)
         for (int j = degree; j >= r; j--)
         {
           int i = j + k - degree;
-          double den = Knot(i + degree - r + 1) - Knot(i);
-          double a = den == 0 ? 0 : (s - Knot(i)) / den;
+          double den = knot(i + degree - r + 1) - knot(i);
+          double a = den == 0 ? 0 : (s - knot(i)) / den;
           d[j] = d[j - 1] * (1 - a) + d[j] * a;
         }
       return d[degree];

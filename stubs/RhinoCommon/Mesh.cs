@@ -78,7 +78,33 @@ namespace Rhino.Geometry
       return true;
     }
 
-    public static Mesh QuadRemeshBrep(Brep brep, QuadRemeshParameters parameters) { throw Curve.Later("issue 6 (Analyser)"); }
+    /// <summary>A quad grid over each face's parameter space, about TargetQuadCount quads in all,
+    /// its sides in proportion to the face's extent along u and v.</summary>
+    public static Mesh QuadRemeshBrep(Brep brep, QuadRemeshParameters parameters)
+    {
+      var mesh = new Mesh();
+      int perFace = Math.Max(1, parameters.TargetQuadCount / Math.Max(1, brep.faces.Count));
+      foreach (var f in brep.faces)
+      {
+        Interval du = f.Domain(0), dv = f.Domain(1);
+        Func<Func<double, Point3d>, double> extent = at => Enumerable.Range(0, 16).Sum(k => at(k / 16.0).DistanceTo(at((k + 1) / 16.0)));
+        double lu = extent(t => f.PointAt(du.ParameterAt(t), dv.ParameterAt(0.5))), lv = extent(t => f.PointAt(du.ParameterAt(0.5), dv.ParameterAt(t)));
+        int nu = Math.Max(1, (int)Math.Round(Math.Sqrt(perFace * lu / Math.Max(lv, 1e-12))));
+        int nv = Math.Max(1, (int)Math.Round((double)perFace / nu));
+        int start = mesh.Vertices.Count;
+        for (int i = 0; i <= nu; i++)
+          for (int j = 0; j <= nv; j++)
+            mesh.Vertices.Add(f.PointAt(du.ParameterAt((double)i / nu), dv.ParameterAt((double)j / nv)));
+        for (int i = 0; i < nu; i++)
+          for (int j = 0; j < nv; j++)
+          {
+            int a = start + i * (nv + 1) + j;
+            mesh.Faces.AddFace(a, a + nv + 1, a + nv + 2, a + 1);
+          }
+      }
+      mesh.Normals.ComputeNormals();
+      return mesh;
+    }
     public static Curve[] CreateContourCurves(Mesh meshToContour, Point3d contourStart, Point3d contourEnd, double interval, double tolerance) { throw Curve.Later("issue 7 (Contouring)"); }
     public static Curve[] CreateContourCurves(Mesh meshToContour, Plane sectionPlane, double tolerance) { throw Curve.Later("issue 7 (Contouring)"); }
 
