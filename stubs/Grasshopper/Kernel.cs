@@ -90,23 +90,35 @@ namespace Grasshopper.Kernel
 
     public void AddVolatileData(GH_Path path, int index, object data)
     {
-      var branch = hostData.EnsurePath(path);
-      branch.Insert(Math.Min(index, branch.Count), GH_Convert.ToGoo(data));
+      lock (GH_Document.Solving)
+      {
+        var branch = hostData.EnsurePath(path);
+        branch.Insert(Math.Min(index, branch.Count), GH_Convert.ToGoo(data));
+      }
     }
     public void AddVolatileDataList(GH_Path path, IEnumerable list)
     {
-      var branch = hostData.EnsurePath(path);
-      foreach (var item in list) branch.Add(GH_Convert.ToGoo(item));
+      lock (GH_Document.Solving)
+      {
+        var branch = hostData.EnsurePath(path);
+        foreach (var item in list) branch.Add(GH_Convert.ToGoo(item));
+      }
     }
     public void AddSource(GH_Param source)
     {
-      Sources.Add(source);
-      source.Recipients.Add(this);
+      lock (GH_Document.Solving)
+      {
+        Sources.Add(source);
+        source.Recipients.Add(this);
+      }
     }
     public void ClearData()
     {
-      hostData.Clear();
-      VolatileData.Clear();
+      lock (GH_Document.Solving)
+      {
+        hostData.Clear();
+        VolatileData.Clear();
+      }
     }
 
     /// <summary>Fills VolatileData from the sources, else the host's data, else the default.</summary>
@@ -279,6 +291,10 @@ namespace Grasshopper.Kernel
     /// <summary>Collects every input and runs SolveInstance once, catching what it throws.</summary>
     public void ComputeData()
     {
+      lock (GH_Document.Solving) Compute();
+    }
+    void Compute()
+    {
       messages.Clear();
       Expired = false;
       foreach (var p in Params.Output) p.VolatileData.Clear();
@@ -333,6 +349,9 @@ namespace Grasshopper.Kernel
   {
     readonly List<GH_Component> objects = new List<GH_Component>();
     readonly List<Timer> timers = new List<Timer>();
+    /// <summary>Held by every solve and every change of a parameter's data: Grasshopper runs both on
+    /// its one UI thread, and this stand-in's scheduled solutions come on a timer's thread.</summary>
+    internal static readonly object Solving = new object();
 
     public bool AddObject(GH_Component obj, bool update)
     {
@@ -344,7 +363,7 @@ namespace Grasshopper.Kernel
     /// <summary>Computes every expired object, in the order they were added.</summary>
     public void NewSolution(bool expireAllObjects)
     {
-      lock (objects)
+      lock (Solving)
       {
         foreach (var o in objects)
         {
@@ -361,7 +380,7 @@ namespace Grasshopper.Kernel
       timer = new Timer(_ =>
       {
         lock (timers) timers.Remove(timer);
-        lock (objects) callback(this);
+        lock (Solving) callback(this);
         NewSolution(false);
       });
       lock (timers) timers.Add(timer);

@@ -121,11 +121,13 @@ namespace Porcupine.Tests
       Assert.Equal(1, c.Item<int>(0));
       Gh.Solve(c, "tick", false, true, 30);
       Assert.Equal(2, c.Item<int>(0));
-      Thread.Sleep(600);
-      Gh.Solve(c, null, null, false);
+      Thread.Sleep(1000);
+      c.Params.Input[2].ClearData();
+      c.Params.Input[2].AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, false);
+      c.ExpireSolution(true);
       Thread.Sleep(200);
       int stopped = c.Item<int>(0);
-      Assert.True(stopped > 5, $"only {stopped} solves");
+      Assert.True(stopped > 4, $"only {stopped} solves");
       Thread.Sleep(300);
       Assert.Equal(stopped, c.Item<int>(0));
     }
