@@ -150,7 +150,23 @@ namespace Rhino.Geometry
       return result.ToArray();
     }
 
-    public Point3d[] DivideEquidistant(double distance) { throw Later("issue 7 (Contouring)"); }
+    /// <summary>From the start, each point the straight distance away from the one before.</summary>
+    public Point3d[] DivideEquidistant(double distance)
+    {
+      var pts = Sample();
+      var result = new List<Point3d> { pts[0] };
+      for (int i = 1; i < pts.Count; i++)
+        while (result[result.Count - 1].DistanceTo(pts[i]) >= distance)
+        {
+          // The point on chord (i-1, i) at the distance from the last one: a root of |a + f d - c| = distance.
+          Point3d c = result[result.Count - 1], a = pts[i - 1];
+          Vector3d d = pts[i] - a, ac = a - c;
+          double qa = d.SquareLength, qb = 2 * Vector3d.Dot(ac, d), qc = ac.SquareLength - distance * distance;
+          double f = (-qb + Math.Sqrt(Math.Max(0, qb * qb - 4 * qa * qc))) / (2 * qa);
+          result.Add(a + d * f);
+        }
+      return result.ToArray();
+    }
     public bool IsPolyline() { return AsPolyline() != null; }
     public bool TryGetPolyline(out Polyline polyline)
     {
@@ -238,9 +254,74 @@ namespace Rhino.Geometry
       if (pl != null) return pl.GetSegments().Select(l => (Curve)new LineCurve(l)).ToArray();
       return new[] { Copy() };
     }
-    public bool MakeClosed(double tolerance) { throw Later("issue 7 (Contouring)"); }
-    public Curve Fit(int degree, double fitTolerance, double angleTolerance) { throw Later("issue 7 (Contouring)"); }
-    public static Curve[] JoinCurves(IEnumerable<Curve> inputCurves) { throw Later("issue 7 (Contouring)"); }
+    /// <summary>Moves the end onto the start when the gap is within tolerance (any gap when the
+    /// tolerance is not positive); false when the gap is larger or the kind can't move its end.</summary>
+    public bool MakeClosed(double tolerance)
+    {
+      if (IsClosed) return true;
+      if (tolerance > 0 && PointAtStart.DistanceTo(PointAtEnd) > tolerance) return false;
+      return MoveEnd(PointAtStart);
+    }
+    internal virtual bool MoveEnd(Point3d end) { return false; }
+
+    /// <summary>A NurbsCurve of that degree whose control points are the curve's samples less
+    /// those within fitTolerance of a straight run (Douglas-Peucker), so straighter curves keep
+    /// fewer.</summary>
+    public Curve Fit(int degree, double fitTolerance, double angleTolerance)
+    {
+      var pts = Sample();
+      var keep = new bool[pts.Count];
+      keep[0] = keep[pts.Count - 1] = true;
+      var spans = new Stack<(int, int)>();
+      spans.Push((0, pts.Count - 1));
+      while (spans.Count > 0)
+      {
+        var (a, b) = spans.Pop();
+        var chord = new Line(pts[a], pts[b]);
+        int worst = -1;
+        double far = fitTolerance;
+        for (int k = a + 1; k < b; k++)
+        {
+          Vector3d d = chord.Direction;
+          double f = d.SquareLength > 0 ? Vector3d.Dot(pts[k] - chord.From, d) / d.SquareLength : 0;
+          double off = pts[k].DistanceTo(chord.PointAt(f));
+          if (off > far) { far = off; worst = k; }
+        }
+        if (worst < 0) continue;
+        keep[worst] = true;
+        spans.Push((a, worst));
+        spans.Push((worst, b));
+      }
+      return NurbsCurve.Create(false, degree, pts.Where((p, k) => keep[k]));
+    }
+
+    /// <summary>Chains curves whose ends meet within the document's tolerance, in the order given
+    /// and without reversing any; each chain of two or more becomes a PolyCurve.</summary>
+    public static Curve[] JoinCurves(IEnumerable<Curve> inputCurves)
+    {
+      double tol = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
+      var left = inputCurves.ToList();
+      var joined = new List<Curve>();
+      while (left.Count > 0)
+      {
+        var chain = new List<Curve> { left[0] };
+        left.RemoveAt(0);
+        for (bool grew = true; grew;)
+        {
+          grew = false;
+          foreach (var c in left.ToList())
+          {
+            if (chain[chain.Count - 1].PointAtEnd.DistanceTo(c.PointAtStart) <= tol) chain.Add(c);
+            else if (c.PointAtEnd.DistanceTo(chain[0].PointAtStart) <= tol) chain.Insert(0, c);
+            else continue;
+            left.Remove(c);
+            grew = true;
+          }
+        }
+        joined.Add(chain.Count == 1 ? chain[0].Copy() : new PolyCurve(chain.SelectMany(c => c is PolyCurve p ? p.segments : new List<Curve> { c }).Select(c => c.Copy())));
+      }
+      return joined.ToArray();
+    }
     /// <summary>A PolyCurve of line pieces and, at each interior corner that turns by more than
     /// angleTolerance, an arc of that radius tangent to both sides.</summary>
     public static Curve CreateFilletCornersCurve(Curve curve, double radius, double tolerance, double angleTolerance)
@@ -296,6 +377,7 @@ namespace Rhino.Geometry
     }
     internal override Curve Copy() { return new PolylineCurve(points) { Domain = Domain }; }
     internal override Polyline AsPolyline() { return new Polyline(points); }
+    internal override bool MoveEnd(Point3d end) { points[points.Count - 1] = end; return true; }
     internal override Curve SubCurve(double s0, double s1) { return new PolylineCurve(PiecePoints(s0, s1)); }
     public override bool Transform(Transform xform)
     {
@@ -358,6 +440,7 @@ namespace Rhino.Geometry
     internal override Curve Copy() { return new NurbsCurve(degree, cvs) { Domain = Domain }; }
     public override NurbsCurve ToNurbsCurve() { return (NurbsCurve)Copy(); }
     internal override Polyline AsPolyline() { return degree == 1 ? new Polyline(cvs) : null; }
+    internal override bool MoveEnd(Point3d end) { cvs[cvs.Count - 1] = end; return true; }
     /// <summary>Exact for degree 1; a higher degree comes back as a fine degree-1 approximation.</summary>
     internal override Curve SubCurve(double s0, double s1)
     {
@@ -406,6 +489,7 @@ namespace Rhino.Geometry
       foreach (var p in parts.Skip(1)) all.AddRange(p.Skip(1));
       return all;
     }
+    internal override bool MoveEnd(Point3d end) { return segments[segments.Count - 1].MoveEnd(end); }
     /// <summary>Keeps the pieces inside [s0, s1], cut at the ends; pieces of no length are dropped.</summary>
     internal override Curve SubCurve(double s0, double s1)
     {

@@ -105,8 +105,70 @@ namespace Rhino.Geometry
       mesh.Normals.ComputeNormals();
       return mesh;
     }
-    public static Curve[] CreateContourCurves(Mesh meshToContour, Point3d contourStart, Point3d contourEnd, double interval, double tolerance) { throw Curve.Later("issue 7 (Contouring)"); }
-    public static Curve[] CreateContourCurves(Mesh meshToContour, Plane sectionPlane, double tolerance) { throw Curve.Later("issue 7 (Contouring)"); }
+    /// <summary>Sections by planes normal to start-to-end, from start every interval up to end.</summary>
+    public static Curve[] CreateContourCurves(Mesh meshToContour, Point3d contourStart, Point3d contourEnd, double interval, double tolerance)
+    {
+      Vector3d axis = contourEnd - contourStart;
+      double length = axis.Length;
+      axis.Unitize();
+      var curves = new List<Curve>();
+      for (double d = 0; d <= length + 1e-9; d += interval)
+      {
+        var origin = contourStart + axis * d;
+        var a = Vector3d.CrossProduct(axis, Math.Abs(axis.Z) < 0.9 ? Vector3d.ZAxis : Vector3d.XAxis);
+        curves.AddRange(CreateContourCurves(meshToContour, new Plane(origin, a, Vector3d.CrossProduct(axis, a)), tolerance));
+      }
+      return curves.ToArray();
+    }
+
+    /// <summary>Slices each triangle (a quad is two) with the plane and chains the pieces into
+    /// polylines: a piece joins two crossed edges, so pieces meet where they share an edge. Chains
+    /// no longer than the tolerance (a plane touching a vertex) are dropped.</summary>
+    public static Curve[] CreateContourCurves(Mesh meshToContour, Plane sectionPlane, double tolerance)
+    {
+      var m = meshToContour;
+      var dist = m.Vertices.Items.Select(v => Vector3d.Dot((Point3d)v - sectionPlane.Origin, sectionPlane.ZAxis)).ToArray();
+      var points = new Dictionary<(int, int), Point3d>();
+      var links = new Dictionary<(int, int), List<(int, int)>>();
+      Func<int, int, (int, int)?> cross = (i, j) =>
+      {
+        if ((dist[i] >= 0) == (dist[j] >= 0)) return null;
+        var key = (Math.Min(i, j), Math.Max(i, j));
+        Point3d a = m.Vertices[key.Item1], b = m.Vertices[key.Item2];
+        points[key] = a + (b - a) * (dist[key.Item1] / (dist[key.Item1] - dist[key.Item2]));
+        return key;
+      };
+      foreach (var f in m.Faces.Items)
+        foreach (var t in f.IsQuad ? new[] { new[] { f.A, f.B, f.C }, new[] { f.A, f.C, f.D } } : new[] { new[] { f.A, f.B, f.C } })
+        {
+          var ends = new[] { cross(t[0], t[1]), cross(t[1], t[2]), cross(t[2], t[0]) }.Where(e => e != null).Select(e => e.Value).ToList();
+          if (ends.Count != 2) continue;
+          foreach (var (x, y) in new[] { (ends[0], ends[1]), (ends[1], ends[0]) })
+          {
+            if (!links.ContainsKey(x)) links[x] = new List<(int, int)>();
+            links[x].Add(y);
+          }
+        }
+      var curves = new List<Curve>();
+      var used = new HashSet<(int, int)>();
+      // Open chains start at an edge with one link; what is left are closed loops.
+      foreach (var start in links.Keys.OrderBy(k => links[k].Count == 1 ? 0 : 1).ToList())
+      {
+        if (used.Contains(start)) continue;
+        var chain = new List<(int, int)> { start };
+        used.Add(start);
+        for (var next = links[start].FirstOrDefault(n => !used.Contains(n)); links.ContainsKey(next) && !used.Contains(next); next = links[next].FirstOrDefault(n => !used.Contains(n)))
+        {
+          chain.Add(next);
+          used.Add(next);
+        }
+        var pts = chain.Select(k => points[k]).ToList();
+        if (links[start].Count == 2 && links[chain[chain.Count - 1]].Contains(start)) pts.Add(pts[0]);
+        var curve = new PolylineCurve(pts);
+        if (pts.Count > 1 && curve.GetLength() > tolerance) curves.Add(curve);
+      }
+      return curves.ToArray();
+    }
 
     /// <summary>The face's area-weighted normal (not unitised).</summary>
     internal Vector3d FaceNormal(MeshFace f)

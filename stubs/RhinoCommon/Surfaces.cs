@@ -138,7 +138,16 @@ namespace Rhino.Geometry
       if (geometry is Brep b) return b;
       return geometry is Surface s ? CreateFromSurface(s) : null;
     }
-    public static Curve[] CreateContourCurves(Brep brepToContour, Point3d contourStart, Point3d contourEnd, double interval) { throw Curve.Later("issue 7 (Contouring)"); }
+    Mesh fine;
+    /// <summary>A fine quad mesh of the faces, which sections of the Brep are cut from.</summary>
+    internal Mesh FineMesh()
+    {
+      return fine ?? (fine = Mesh.QuadRemeshBrep(this, new QuadRemeshParameters { TargetQuadCount = 4096 * Math.Max(1, faces.Count) }));
+    }
+    public static Curve[] CreateContourCurves(Brep brepToContour, Point3d contourStart, Point3d contourEnd, double interval)
+    {
+      return Mesh.CreateContourCurves(brepToContour.FineMesh(), contourStart, contourEnd, interval, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+    }
     public override BoundingBox GetBoundingBox(bool accurate)
     {
       var box = BoundingBox.Empty;
@@ -147,6 +156,7 @@ namespace Rhino.Geometry
     }
     public override bool Transform(Transform xform)
     {
+      fine = null;
       foreach (var f in faces) f.Transform(xform);
       return true;
     }
@@ -176,6 +186,12 @@ namespace Rhino.Geometry.Intersect
 {
   public static class Intersection
   {
-    public static bool BrepPlane(Brep brep, Plane plane, double tolerance, out Curve[] intersectionCurves, out Point3d[] intersectionPoints) { throw Curve.Later("issue 7 (Contouring)"); }
+    /// <summary>The section of the Brep's fine mesh by the plane; no points.</summary>
+    public static bool BrepPlane(Brep brep, Plane plane, double tolerance, out Curve[] intersectionCurves, out Point3d[] intersectionPoints)
+    {
+      intersectionCurves = Mesh.CreateContourCurves(brep.FineMesh(), plane, tolerance);
+      intersectionPoints = new Point3d[0];
+      return true;
+    }
   }
 }
