@@ -14,7 +14,6 @@ namespace Grasshopper.Kernel.Data
   {
     readonly int[] indices;
     public GH_Path(params int[] args) { indices = (int[])args.Clone(); }
-    public int[] Indices => (int[])indices.Clone();
     public GH_Path AppendElement(int index) { return new GH_Path(indices.Concat(new[] { index }).ToArray()); }
     public int CompareTo(GH_Path other)
     {

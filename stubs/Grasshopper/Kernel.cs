@@ -79,12 +79,10 @@ namespace Grasshopper.Kernel
   public class GH_Param
   {
     internal GH_Component Owner;
-    internal GH_ParamAccess Access;
     internal List<object> Default = new List<object>();
     readonly GH_Structure<IGH_Goo> hostData = new GH_Structure<IGH_Goo>();
     internal List<GH_Param> Recipients = new List<GH_Param>();
     public string Name { get; internal set; }
-    public string NickName { get; internal set; }
     public List<GH_Param> Sources { get; } = new List<GH_Param>();
     public GH_Structure<IGH_Goo> VolatileData { get; } = new GH_Structure<IGH_Goo>();
 
@@ -318,7 +316,7 @@ namespace Grasshopper.Kernel
       internal GH_ParamManager(List<GH_Param> list) { this.list = list; }
       int Add(string name, string nickname, GH_ParamAccess access, params object[] defaults)
       {
-        list.Add(new GH_Param { Name = name, NickName = nickname, Access = access, Default = defaults.ToList() });
+        list.Add(new GH_Param { Name = name, Default = defaults.ToList() });
         return list.Count - 1;
       }
       public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) { return Add(name, nickname, access); }

@@ -22,11 +22,6 @@ namespace Rhino.Geometry
     internal abstract double[] Breaks { get; }
     internal abstract Curve Copy();
 
-    internal static NotSupportedException Later(string issue)
-    {
-      return new NotSupportedException("This stand-in member comes with " + issue);
-    }
-
     public Interval Domain { get { return domain ?? NativeDomain; } set { domain = value; } }
     internal double ToNative(double t) { return NativeDomain.ParameterAt(Domain.NormalizedParameterAt(t)); }
     internal double FromNative(double s) { return Domain.ParameterAt(NativeDomain.NormalizedParameterAt(s)); }
@@ -390,7 +385,6 @@ namespace Rhino.Geometry
   {
     internal Line line;
     public LineCurve(Line line) { this.line = line; }
-    public Line Line => line;
     internal override Interval NativeDomain => new Interval(0, line.Length);
     internal override double[] Breaks => new[] { 0, line.Length };
     internal override Point3d Evaluate(double s) { return line.Length == 0 ? line.From : line.PointAt(s / line.Length); }
@@ -411,7 +405,6 @@ namespace Rhino.Geometry
       this.degree = Math.Min(degree, cvs.Count - 1);
     }
     public static NurbsCurve Create(bool periodic, int degree, IEnumerable<Point3d> points) { return new NurbsCurve(degree, points); }
-    public int Degree => degree;
     public NurbsCurvePointList Points => new NurbsCurvePointList(cvs);
     int Spans => cvs.Count - degree;
     internal override Interval NativeDomain => new Interval(0, Spans);

@@ -7,7 +7,7 @@ namespace Rhino
 {
   public class RhinoDoc
   {
-    public static RhinoDoc ActiveDoc { get; set; } = new RhinoDoc();
+    public static RhinoDoc ActiveDoc { get; } = new RhinoDoc();
     public double ModelAbsoluteTolerance { get; set; } = 0.001;
     public double ModelAngleToleranceRadians { get; set; } = Math.PI / 180;
     public double ModelAngleToleranceDegrees

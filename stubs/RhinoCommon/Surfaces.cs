@@ -177,7 +177,6 @@ namespace Rhino.Geometry.Collections
   {
     readonly List<BrepFace> faces;
     internal BrepFaceList(List<BrepFace> faces) { this.faces = faces; }
-    public int Count => faces.Count;
     public BrepFace this[int index] => faces[index];
   }
 }

@@ -10,7 +10,6 @@ namespace Rhino.Geometry
     public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
     public static Point3d Unset => new Point3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue);
     public static Point3d Origin => new Point3d(0, 0, 0);
-    public bool IsValid => X != RhinoMath.UnsetValue && !double.IsNaN(X) && !double.IsNaN(Y) && !double.IsNaN(Z);
     public double DistanceTo(Point3d p) { return (this - p).Length; }
     public double DistanceToSquared(Point3d p) { return (this - p).SquareLength; }
     public void Transform(Transform xform) { this = xform.Apply(this); }
@@ -155,7 +154,6 @@ namespace Rhino.Geometry
     public static Plane Unset => new Plane { origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset };
     public Point3d Origin { get { return origin; } set { origin = value; } }
     public Vector3d Normal => ZAxis;
-    public bool IsValid => origin.IsValid && XAxis.IsValid && ZAxis.IsValid;
     /// <summary>Rotates the axes by angle (radians) about axis through the origin.</summary>
     public bool Rotate(double angle, Vector3d axis)
     {
@@ -179,7 +177,6 @@ namespace Rhino.Geometry
   {
     readonly double[] m;
     Transform(double[] m) { this.m = m; }
-    public static Transform Identity => new Transform(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0 });
     public static Transform Translation(Vector3d motion)
     {
       return new Transform(new double[] { 1, 0, 0, motion.X, 0, 1, 0, motion.Y, 0, 0, 1, motion.Z });
