@@ -4,7 +4,6 @@
 // file of rod points (one x,y,z a line), it also solves the Bending tab's definition on that rod
 // and draws Bend_Vizualization's preview of it onto preview.png.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;

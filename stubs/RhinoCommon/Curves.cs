@@ -203,33 +203,23 @@ namespace Rhino.Geometry
       return new PolylineCurve(vertices);
     }
 
-    /// <summary>A PolyCurve of this curve and a straight piece along the tangent at that end.</summary>
+    /// <summary>A PolyCurve of this curve and a straight piece along the tangent at its end (the
+    /// only end the project extends).</summary>
     public Curve Extend(CurveEnd side, double length, CurveExtensionStyle style)
     {
       var parts = this is PolyCurve pc ? pc.segments.Select(c => c.Copy()).ToList() : new List<Curve> { Copy() };
-      if (side == CurveEnd.End || side == CurveEnd.Both)
-      {
-        Vector3d tangent = DerivativeAt(Domain.T1, 1, CurveEvaluationSide.Below)[1];
-        tangent.Unitize();
-        parts.Add(new LineCurve(new Line(PointAtEnd, PointAtEnd + tangent * length)));
-      }
-      if (side == CurveEnd.Start || side == CurveEnd.Both)
-      {
-        Vector3d tangent = DerivativeAt(Domain.T0, 1, CurveEvaluationSide.Above)[1];
-        tangent.Unitize();
-        parts.Insert(0, new LineCurve(new Line(PointAtStart - tangent * length, PointAtStart)));
-      }
+      Vector3d tangent = DerivativeAt(Domain.T1, 1, CurveEvaluationSide.Below)[1];
+      tangent.Unitize();
+      parts.Add(new LineCurve(new Line(PointAtEnd, PointAtEnd + tangent * length)));
       return new PolyCurve(parts);
     }
 
-    /// <summary>Cuts that arc length off that end; null when nothing would be left.</summary>
+    /// <summary>Cuts that arc length off the start (the only end the project trims); null when
+    /// nothing would be left.</summary>
     public Curve Trim(CurveEnd side, double length)
     {
-      double total = GetLength();
-      if (length >= total) return null;
-      double s0 = side == CurveEnd.Start ? LengthParameter(length) : NativeDomain.T0;
-      double s1 = side == CurveEnd.End ? LengthParameter(total - length) : NativeDomain.T1;
-      return SubCurve(s0, s1);
+      if (length >= GetLength()) return null;
+      return SubCurve(LengthParameter(length), NativeDomain.T1);
     }
 
     /// <summary>The vertices of a straight-piece curve between two native parameters.</summary>

@@ -177,6 +177,12 @@ namespace Rhino.Geometry
       return f.IsQuad ? Vector3d.CrossProduct(c - a, d - b) : Vector3d.CrossProduct(b - a, c - a);
     }
 
+    internal static Vector3f Unit(Vector3d v)
+    {
+      v.Unitize();
+      return new Vector3f((float)v.X, (float)v.Y, (float)v.Z);
+    }
+
     /// <summary>Keeps only the vertices in keep, in order, and renumbers the faces.</summary>
     internal void Remap(int[] newIndex, List<int> keep)
     {
@@ -280,7 +286,7 @@ namespace Rhino.Geometry.Collections
         var n = mesh.FaceNormal(f);
         foreach (int i in f.Indices) sums[i] += n;
       }
-      Items = sums.Select(v => { v.Unitize(); return new Vector3f((float)v.X, (float)v.Y, (float)v.Z); }).ToList();
+      Items = sums.Select(Mesh.Unit).ToList();
       return true;
     }
   }
@@ -293,7 +299,7 @@ namespace Rhino.Geometry.Collections
     public int Count => Items.Count;
     public bool ComputeFaceNormals()
     {
-      Items = mesh.Faces.Items.Select(f => { var v = mesh.FaceNormal(f); v.Unitize(); return new Vector3f((float)v.X, (float)v.Y, (float)v.Z); }).ToList();
+      Items = mesh.Faces.Items.Select(f => Mesh.Unit(mesh.FaceNormal(f))).ToList();
       return true;
     }
   }
