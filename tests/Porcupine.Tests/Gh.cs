@@ -5,6 +5,10 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Rhino.Geometry;
 
+// One test at a time, as the host has one solving thread: drawing with libgdiplus from several
+// threads at once can crash the test process, and busy threads delay SolverLike's timed solves.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Porcupine.Tests
 {
   /// <summary>Drives components as the host does: data on inputs, one solve, outputs read back.</summary>

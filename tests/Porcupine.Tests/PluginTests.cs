@@ -125,10 +125,15 @@ namespace Porcupine.Tests
       c.Params.Input[2].ClearData();
       c.Params.Input[2].AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, false);
       c.ExpireSolution(true);
-      Thread.Sleep(200);
-      int stopped = c.Item<int>(0);
+      // A solve already scheduled may still come, late when the thread pool is busy: wait until
+      // the count stands still for half a second, and fail if it never does.
+      int stopped = -1;
+      for (int waited = 0; waited < 10000 && stopped != c.Item<int>(0); waited += 500)
+      {
+        stopped = c.Item<int>(0);
+        Thread.Sleep(500);
+      }
       Assert.True(stopped > 4, $"only {stopped} solves");
-      Thread.Sleep(300);
       Assert.Equal(stopped, c.Item<int>(0));
     }
 
