@@ -16,8 +16,8 @@ using Rhino;
 namespace Porcupine.Core
 {
   /// <summary>
-  /// Attributes that draw a component in grey with white fill. Only the normal palette is put back
-  /// after drawing; the pink palette assignment is left in place.
+  /// Attributes that draw a component in grey with white fill. The normal and pink palettes are put
+  /// back after drawing.
   /// </summary>
   public class ComponentsColor : GH_ComponentAttributes
   {
@@ -30,10 +30,12 @@ namespace Porcupine.Core
         // saved and restored straight after base.Render, or every component drawn later would take
         // these colours.
         var initial_palette_normal = GH_Skin.palette_normal_standard;
+        var initial_palette_pink = GH_Skin.palette_pink_standard;
         GH_Skin.palette_normal_standard = new GH_PaletteStyle(Color.Gray, Color.White, Color.Gray);
         GH_Skin.palette_pink_standard = new GH_PaletteStyle(Color.DeepPink, Color.Pink, Color.Black);
         base.Render(canvas, graphics, channel);
         GH_Skin.palette_normal_standard = initial_palette_normal;
+        GH_Skin.palette_pink_standard = initial_palette_pink;
         
       }
       else

@@ -115,16 +115,16 @@ namespace Porcupine.Core.AngleComputations
                 }
                 var tool_got = k;
                 // The manual corrections apply only when there is one per angle. Otherwise they
-                // are all ignored without notice.
+                // are all ignored without notice. They are added to this joint's k alone.
                 if (if_manual)
                 {
                     if (manuals.Count == x_angles.Count)
                     {
-                        k = k + manuals[j];
+                        tool_got = k + manuals[j];
 
                     }
                 }
-                var c_k = k * clone;
+                var c_k = tool_got * clone;
                 k_list.Add(c_k);
                 // Negates the total. For example, 40 gives -(40 + 10.322 + 22.2) = -72.522.
                 passX = -1.0 * (n + c_k);

@@ -105,11 +105,11 @@ namespace Porcupine.Core.AngleComputations
                     GeometryBase extendedcrv = trimmed;
 
                     Line new_a_line = Line.Unset;
-                    // Only a PolyCurve result sets new_a_line. Otherwise it stays Line.Unset.
-                    if (!(extendedcrv is LineCurve))
-                        if (extendedcrv is PolyCurve)
+                    // Whatever kind of curve the extend and trim give (a PolyCurve, a NurbsCurve or
+                    // a LineCurve), its ends set new_a_line.
+                    if (extendedcrv is Curve)
                         {
-                            PolyCurve crvPolyCurve = (PolyCurve)extendedcrv;
+                            Curve crvPolyCurve = (Curve)extendedcrv;
                             Point3d start = crvPolyCurve.PointAtStart;
                             Point3d end = crvPolyCurve.PointAtEnd;
                             Line line = new Line(start, end);

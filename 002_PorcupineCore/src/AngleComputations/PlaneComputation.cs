@@ -105,14 +105,14 @@ namespace Porcupine.Core.AngleComputations
                 var pln_firstOrigin = pln_first.Origin;
                 var base_orig = pln_firstOrigin;
                 var rotateY = y_angle[i];
-                // The axis is the plane's Y axis scaled by the angle. Its length does not matter
-                // for the rotation, but the sign flips the direction.
+                // past_vec is the plane's Y axis scaled by the angle. The rotation is about the Y
+                // axis itself, so the sign of the angle alone sets the direction.
                 var past_vec = rotateY * pln_firstYaxis;
                 pln_firstOrigin = pln_firstOrigin + past_vec;
                 past_orig.Add(base_orig);
                 var pt_to_orgin_vec = pln_firstOrigin - base_orig;
                 var save_rot_angle = rotateY;
-                pln_first.Rotate(RhinoMath.ToRadians(rotateY), pt_to_orgin_vec);
+                pln_first.Rotate(RhinoMath.ToRadians(rotateY), pln_firstYaxis);
                 pln_holder.Add(pln_first); //future saves
             }
             List<Plane> backup_pln = new List<Plane>();

@@ -411,9 +411,9 @@ namespace Porcupine.Core.Utils
         { crv.TryGetPolyline(out pline); }
         else
         {
-          // Arguments are tolerance, angle tolerance, minimum segment length 35 and maximum
-          // segment length 1000.
-          Rhino.Geometry.Curve plineCrv = crv.ToPolyline(tolerance, angle_tolerance,
+          // Arguments are tolerance, angle tolerance in radians, minimum segment length 35 and
+          // maximum segment length 1000.
+          Rhino.Geometry.Curve plineCrv = crv.ToPolyline(tolerance, Rhino.RhinoMath.ToRadians(angle_tolerance),
               minLen, 1000);
           plineCrv.TryGetPolyline(out pline);
         }
@@ -448,7 +448,7 @@ namespace Porcupine.Core.Utils
     {
       if (Curve is null) { return; }
       //Find the side of the Curve the Point is on. 
-      //return.Value >0 (left) //returns. Value <0 (right) return.Value=0 on the curve
+      //return.Value >0 (right) //returns. Value <0 (left) return.Value=0 on the curve
       Transform xform = Transform.PlanarProjection(Frame);
 
       Point3d pt = Point;//point on the side to test
