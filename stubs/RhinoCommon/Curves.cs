@@ -50,6 +50,7 @@ namespace Rhino.Geometry
     }
 
     public bool IsArc() { return this is ArcCurve; }
+    public override GeometryBase Duplicate() { return Copy(); }
 
     /// <summary>Degree 1 through the vertices of a straight-piece curve; any other curve (an arc)
     /// comes back as a fine degree-1 approximation.</summary>
@@ -145,7 +146,8 @@ namespace Rhino.Geometry
       return result.ToArray();
     }
 
-    /// <summary>From the start, each point the straight distance away from the one before.</summary>
+    /// <summary>From the start, each point the straight distance away from the one before; null
+    /// when no point lies that far from the start (a curve shorter than the distance).</summary>
     public Point3d[] DivideEquidistant(double distance)
     {
       var pts = Sample();
@@ -160,7 +162,7 @@ namespace Rhino.Geometry
           double f = (-qb + Math.Sqrt(Math.Max(0, qb * qb - 4 * qa * qc))) / (2 * qa);
           result.Add(a + d * f);
         }
-      return result.ToArray();
+      return result.Count > 1 ? result.ToArray() : null;
     }
     public bool IsPolyline() { return AsPolyline() != null; }
     public bool TryGetPolyline(out Polyline polyline)

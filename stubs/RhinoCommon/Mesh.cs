@@ -12,6 +12,7 @@ namespace Rhino.Geometry
   {
     public abstract BoundingBox GetBoundingBox(bool accurate);
     public abstract bool Transform(Transform xform);
+    public abstract GeometryBase Duplicate();
     public bool Translate(Vector3d translationVector) { return Transform(Geometry.Transform.Translation(translationVector)); }
     public virtual bool HasBrepForm => false;
   }
@@ -39,6 +40,8 @@ namespace Rhino.Geometry
     public MeshVertexNormalList Normals { get; }
     public MeshFaceNormalList FaceNormals { get; }
     public MeshVertexColorList VertexColors { get; }
+
+    public override GeometryBase Duplicate() { var copy = new Mesh(); copy.CopyFrom(this); return copy; }
 
     public void CopyFrom(Mesh other)
     {

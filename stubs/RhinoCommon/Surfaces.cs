@@ -107,6 +107,7 @@ namespace Rhino.Geometry
       return true;
     }
     internal NurbsSurface Copy() { return CreateFromPoints(points, uCount, vCount, uDegree, vDegree); }
+    public override GeometryBase Duplicate() { return Copy(); }
   }
 
   /// <summary>An untrimmed face: the whole of its surface.</summary>
@@ -116,6 +117,7 @@ namespace Rhino.Geometry
     public override Interval Domain(int direction) { return surface.Domain(direction); }
     public override Point3d PointAt(double u, double v) { return surface.PointAt(u, v); }
     public override bool Transform(Transform xform) { samples = null; return surface.Transform(xform); }
+    public override GeometryBase Duplicate() { return new BrepFace { surface = surface.Copy() }; }
     /// <summary>Faces here are never trimmed, so there is nothing to shrink.</summary>
     public bool ShrinkSurfaceToEdge() { return true; }
   }
@@ -153,6 +155,12 @@ namespace Rhino.Geometry
       var box = BoundingBox.Empty;
       foreach (var f in faces) { var fb = f.GetBoundingBox(accurate); box.Union(fb.Min); box.Union(fb.Max); }
       return box;
+    }
+    public override GeometryBase Duplicate()
+    {
+      var copy = new Brep();
+      copy.faces.AddRange(faces.Select(f => new BrepFace { surface = f.surface.Copy() }));
+      return copy;
     }
     public override bool Transform(Transform xform)
     {

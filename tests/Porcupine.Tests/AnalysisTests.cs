@@ -53,6 +53,7 @@ namespace Porcupine.Tests
         Assert.Equal(flank.Vertices[i].X > 94.9, colours[i].G == 0));
 
       Assert.True(Solve(Flank(), 0.25, 35, 1, 0).Item<Mesh>(0).Vertices.Count > flank.Vertices.Count);
+      Assert.All(Colours(Solve(Patch((i, j) => 0), 0.5, 35, 1, 0).Item<Mesh>(0)), c => Assert.Equal(Color.FromArgb(230, 230, 230), c));
       Assert.IsType<Brep>(Solve(Flank(), 0.5, 35, 1, 1).Item<object>(0));
 
       using (var bitmap = new Bitmap(300, 300))

@@ -24,13 +24,19 @@ namespace Porcupine.Tests
     static Brep TwinPeaks() { return Patch(5, 3, (i, j) => j == 1 ? new[] { 0, 160, 40, 160, 0 }[i] : 0); }
     static DALDELOR_Settings Settings(bool offset = false) { return new DALDELOR_Settings(true, new Point3d(0, 0, 100), 0, null, 0, 0, offset); }
 
-    static Mesh Box()
+    /// <summary>Closed boxes in one mesh, each x, y, width, depth and height from z 0; by default
+    /// one of 100 x 50 x 40.</summary>
+    static Mesh Box(params double[][] boxes)
     {
       var m = new Mesh();
-      foreach (var z in new[] { 0.0, 40 })
-        foreach (var (x, y) in new[] { (0.0, 0.0), (100.0, 0.0), (100.0, 50.0), (0.0, 50.0) }) m.Vertices.Add(x, y, z);
-      foreach (var f in new[] { new[] { 0, 3, 2, 1 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } })
-        m.Faces.AddFace(f[0], f[1], f[2], f[3]);
+      foreach (var b in boxes.Length > 0 ? boxes : new[] { new[] { 0.0, 0, 100, 50, 40 } })
+      {
+        int n = m.Vertices.Count;
+        foreach (var z in new[] { 0.0, b[4] })
+          foreach (var (x, y) in new[] { (0.0, 0.0), (b[2], 0.0), (b[2], b[3]), (0.0, b[3]) }) m.Vertices.Add(b[0] + x, b[1] + y, z);
+        foreach (var f in new[] { new[] { 0, 3, 2, 1 }, new[] { 4, 5, 6, 7 }, new[] { 0, 1, 5, 4 }, new[] { 1, 2, 6, 5 }, new[] { 2, 3, 7, 6 }, new[] { 3, 0, 4, 7 } })
+          m.Faces.AddFace(n + f[0], n + f[1], n + f[2], n + f[3]);
+      }
       return m;
     }
 
@@ -77,7 +83,9 @@ namespace Porcupine.Tests
     [Fact]
     public void Contouring_closes_open_sections_and_offsets_branches_for_the_tool()
     {
-      var open = Gh.Solve(new ContouringDevcs(), Dome(), 10.0, 3, 0.0, 0, Settings(), false);
+      var dome = Dome();
+      var open = Gh.Solve(new ContouringDevcs(), dome, 10.0, 3, 0.0, 0, Settings(), false);
+      Assert.Equal(60, dome.GetBoundingBox(true).Max.Z, 6);
       Assert.Contains(Tree<Curve>(open, 0).SelectMany(b => b), k => !k.IsClosed);
       var closed = Gh.Solve(new ContouringDevcs(), Dome(), 10.0, 3, 0.0, 0, Settings(true), true);
       Assert.All(Tree<Curve>(closed, 0).SelectMany(b => b), k => Assert.True(k.IsClosed));
@@ -91,6 +99,11 @@ namespace Porcupine.Tests
         var last = offset[2 * i][offset[2 * i].Count - 1];
         Assert.Equal(last.Origin + new Vector3d(0, 0, 100), offset[2 * i + 1].Single().Origin);
       }
+
+      // The thin post's sections, 2 long, come first and are too short for planes 4 apart.
+      var post = Gh.Solve(new ContouringDevcs(), Box(new[] { 0.0, 0, 100, 50, 20 }, new[] { 150.0, 0, 0.5, 0.5, 40 }), 10.0, 1, 0.0, 0, Settings(true), false);
+      Assert.Empty(post.Errors());
+      Assert.Equal(new[] { 75, 1, 75, 1 }, Tree<Plane>(post, 1).Select(b => b.Count));
     }
 
     [Fact]
@@ -128,8 +141,20 @@ namespace Porcupine.Tests
       Assert.All(Enumerable.Range(0, 3), b => Assert.All(planes[2 * b], p => Assert.True(OnCurve(p.Origin, sections[b]))));
       Assert.Equal(planes[4].Last().Origin.Z + 100, planes[5].Single().Origin.Z);
 
-      var mesh = Tree<Curve>(Gh.Solve(c, Box(), 15.0), 0);
+      var box = Box();
+      var mesh = Tree<Curve>(Gh.Solve(c, box, 15.0), 0);
       Assert.Equal(new[] { 40.0, 25, 10 }, mesh.Single().Select(k => Math.Round(k.PointAtStart.Z - 60, 6)));
+      Assert.Equal(40, box.GetBoundingBox(true).Max.Z);
+
+      // Each of 3 levels of two boxes holds two sections, so branch 0 has none and each of the 6
+      // groups gets its planes and the raised one.
+      var two = Gh.Solve(new Contouring_GH_OBSOLETE(), Box(new[] { 0.0, 0, 100, 50, 40 }, new[] { 200.0, 0, 100, 50, 40 }), 15.0, 3, 0.0, 0, Settings(true), false);
+      Assert.Empty(two.Errors());
+      Assert.Equal(12, Tree<Plane>(two, 1).Count);
+      // The lowest level, 0.5 above the dome's base, cuts pieces shorter than the spacing of 4.
+      var low = Gh.Solve(new Contouring_GH_OBSOLETE(), Dome(), 11.9, 1, 0.0, 0, Settings(), false);
+      Assert.Empty(low.Errors());
+      Assert.NotEmpty(low.Out(1));
     }
 
     [Fact]

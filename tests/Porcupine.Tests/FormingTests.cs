@@ -71,8 +71,7 @@ namespace Porcupine.Tests
     {
       var c = Settings(false, Plate(), "600x400x300");
       Assert.Single(c.Errors());
-      Assert.Equal(0, c.Item<DALDELOR_Settings>(0).limit);
-      Assert.Single(c.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+      Assert.All(Enumerable.Range(0, 3), i => Assert.Empty(c.Out(i)));
 
       Assert.Single(Settings(false, Sheet(), "250").RuntimeMessages(GH_RuntimeMessageLevel.Warning));
       Assert.Single(Settings(false, Plate(), "600", 250.0).RuntimeMessages(GH_RuntimeMessageLevel.Warning));
@@ -134,7 +133,9 @@ namespace Porcupine.Tests
       };
       foreach (GeometryBase shape in new GeometryBase[] { Sheet(), Plate() })
       {
+        var before = shape.GetBoundingBox(true).Max;
         var c = Gh.Solve(new Pattern_GH(), shape, curves, settings);
+        Assert.Equal(before, shape.GetBoundingBox(true).Max);
         var box = c.Item<GeometryBase>(1).GetBoundingBox(true);
         Assert.Equal(centre, new Point3d(Math.Round(box.Center.X, 9), Math.Round(box.Center.Y, 9), Math.Round(box.Max.Z, 9)));
 

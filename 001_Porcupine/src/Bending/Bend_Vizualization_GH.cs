@@ -183,6 +183,14 @@ namespace Porcupine.Bending
             // Each corner is replaced by an arc of radius r, using the document absolute and angle
             // tolerances.
             Curve seg = Curve.CreateFilletCornersCurve(x, r, tol, angle_tol);
+            // A radius too large for the segments gives no filleted curve.
+            if (seg == null)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The corners could not be filleted: the radius is too large for the segments");
+                arc_List = arcs;
+                line_list = lines;
+                return;
+            }
             Curve[] segments = seg.DuplicateSegments();
             foreach (Curve s in segments) 
             {

@@ -86,8 +86,7 @@ namespace Porcupine.Bending
             // still reaches it.
             settings.BendCalculation();
 
-            // Negative indices are not caught here and go straight to Display.
-            if (tools > 4)
+            if (tools < 0 || tools > 4)
             {
                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, $"Read component description you have only 5 tools to select -> from 0 to 4");
                 return;

@@ -41,8 +41,8 @@ namespace Porcupine.Development
         /// </summary>
         protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
         {
-            // The input geometry is translated in place further down, so the referenced object is
-            // moved, not a copy of it.
+            // A copy of the input geometry is translated further down, so the referenced object
+            // stays where it is.
             pManager.AddGeometryParameter("Geometry", "GEO", "Geometry for contouring", GH_ParamAccess.item);
             // The spacing between contour curves. It must be positive; zero or less is rejected in
             // SolveInstance.
@@ -152,6 +152,7 @@ namespace Porcupine.Development
             Point3d new_center = new Point3d(center.X, center.Y, center.Z + dz);
             // Moving by this vector places the top centre of the geometry on settings.centerPoint.
             Vector3d moveVec = settings.centerPoint - new_center;
+            geo = geo.Duplicate();
             geo.Translate(moveVec);
 
             if (geo is Mesh)
@@ -338,6 +339,8 @@ namespace Porcupine.Development
                             // The distance between points is 5 - dense. Density 1 spaces planes 4
                             // units apart, and density 4 spaces them 1 unit apart.
                             Point3d[] seg = curve.DivideEquidistant(5 - dense);
+                            // A curve shorter than that distance gives null and no planes.
+                            if (seg == null) { continue; }
                             foreach (Point3d p in seg)
                             {
                                 // All planes keep the WorldXY orientation; only the origin
@@ -397,7 +400,7 @@ namespace Porcupine.Development
             {
                 for (int i = 0; i < planesTree.BranchCount; i++)
                 {
-                    GH_Path g_path = new GH_Path(i);
+                    GH_Path g_path = planesTree.Paths[i];
                     GH_Path new_path = new GH_Path(i * 2);
                     closedTree.AddRange(planesTree.Branch(i), new_path);
                     GH_Path offset_path = new GH_Path(i * 2 + 1);

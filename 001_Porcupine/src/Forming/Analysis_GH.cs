@@ -229,6 +229,9 @@ namespace Porcupine.Forming
 
                     // Calculate angle between normal and projection
                     var angl = Rhino.Geometry.Vector3d.VectorAngle(n, projection);
+                    // A vertical normal (a flat area) projects to a zero vector, whose angle is
+                    // unset: it stands at 90 degrees to the plane.
+                    if (angl == Rhino.RhinoMath.UnsetValue) angl = Math.PI / 2;
                     angl = Rhino.RhinoMath.ToDegrees(angl);
                     // Getting Draft Angle
                     Ang[i] = 90 - angl;

@@ -104,7 +104,7 @@ namespace Porcupine.Forming
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "This will consume lot's of you computation power... remebmer a rich girl?");
         return;
       }
-      GeometryBase geometry = geo;
+      GeometryBase geometry = geo.Duplicate();
       if (!(geometry is Brep) && !(geometry is Mesh))
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Shape must be a Mesh or a Brep, forget all that stuff, find a rich girl and marry her");
@@ -122,8 +122,8 @@ namespace Porcupine.Forming
       // e.g. a box 40 tall with centre Z 10 puts Z 30 on the centre point.
       Vector3d directionALT = settings.centerPoint - moveCenter;
 
-      // Translate changes the input geometry in place, so every later bounding box and section is
-      // measured after this move.
+      // Translate moves this copy of the input geometry, so every later bounding box and section
+      // is measured after this move.
       geometry.Translate(directionALT);
       if (geometry is Mesh)
       {
@@ -293,8 +293,8 @@ namespace Porcupine.Forming
           if (!c.IsClosed)
           {
             // MakeClosed changes the curves in the flat list in place, and it must run before
-            // MatchByIndex copies them into groups.
-            c.MakeClosed(0.1);
+            // MatchByIndex copies them into groups. A zero tolerance closes any gap.
+            c.MakeClosed(0);
           }
         }
       }
@@ -325,6 +325,8 @@ namespace Porcupine.Forming
               // The point spacing is 5 - DENSE, and DENSE is limited to 1..4, so the spacing runs
               // from 4 down to 1; a higher density gives closer points.
               Point3d[] pts = c.DivideEquidistant(5 - DENSE);
+              // A section shorter than that spacing gives null and no planes.
+              if (pts == null) { continue; }
               foreach (Point3d pt in pts)
               {
                 Plane plane = Plane.WorldXY;
@@ -378,7 +380,7 @@ namespace Porcupine.Forming
       {
         for (int i = 0; i < dataPlanes.BranchCount; i++)
         {
-          GH_Path path = new GH_Path(i);
+          GH_Path path = dataPlanes.Paths[i];
           GH_Path path2 = new GH_Path(i * 2); //0
           dataPlanesFinal.AddRange(dataPlanes.Branch(i), path2);
           GH_Path path3 = new GH_Path(i * 2 + 1); //1

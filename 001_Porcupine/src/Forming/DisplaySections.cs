@@ -64,8 +64,9 @@ namespace Porcupine.Forming
           foreach (var item in Blist)
           {
             GH_Curve crvTemp = new GH_Curve();
-            // Each item is converted to a curve through the primary cast only.
-            GH_Convert.ToGHCurve_Primary(item, ref crvTemp);
+            // Each item is converted to a curve through the primary cast only; an item that is not
+            // a curve is skipped.
+            if (!GH_Convert.ToGHCurve_Primary(item, ref crvTemp)) { continue; }
             Curve crv = crvTemp.Value;
             crvToShift.Add(crv, Bpath);
 

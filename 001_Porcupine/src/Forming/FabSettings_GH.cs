@@ -79,8 +79,8 @@ namespace Porcupine.Forming
       if (!DA.GetData(6, ref toolOffset)) { return; }
       if (!DA.GetData(7, ref baseMove)) { return; }
 
-      // Only tools 0 to 4 are allowed; negative numbers are not checked here.
-      if (tool > 4)
+      // Only tools 0 to 4 are allowed.
+      if (tool < 0 || tool > 4)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "You only have 4 tools to select");
         return;
@@ -127,8 +127,8 @@ namespace Porcupine.Forming
       }
       else
       {
-        // After this error, building the settings continues with size_min set to 0.
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The value should be text in format f.e 600x400 or 600/400 or int value that represents smaller side of your sheet");
+        return;
       }
       DALDELOR_Settings settingsForFab = new DALDELOR_Settings(default_manual, center_point, tool, bakingGeo, size_min, offest, toolOffset);
 

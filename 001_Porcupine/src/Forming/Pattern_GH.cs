@@ -70,7 +70,7 @@ namespace Porcupine.Forming
             if (!DA.GetData(2, ref sett)) return;
 
 
-            GeometryBase shape = geo;
+            GeometryBase shape = geo.Duplicate();
             
             if  (shape is Brep || shape is Mesh)
             {
