@@ -159,7 +159,7 @@ namespace Rhino.Geometry
     public override GeometryBase Duplicate()
     {
       var copy = new Brep();
-      copy.faces.AddRange(faces.Select(f => new BrepFace { surface = f.surface.Copy() }));
+      copy.faces.AddRange(faces.Select(f => (BrepFace)f.Duplicate()));
       return copy;
     }
     public override bool Transform(Transform xform)
