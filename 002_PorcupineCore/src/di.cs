@@ -204,10 +204,6 @@ namespace Porcupine.Core
       first_line = segments[0];
       for (int i = 0; i < segments.Length - 1; i++)
       {
-        Line vector = new Line(rod_Plane.Origin, moveDirection, lengths[i]);
-        Point3d endPt = vector.To;
-
-
         // The slide-out point is the bend origin shifted by rod_tool_distance along -X, and it is
         // the same for every bend. For example, origin X 895.28 with a distance of 100 gives
         // 795.28.

@@ -20,7 +20,7 @@ namespace Porcupine.Core.AngleComputations
         public List<double> new_x = new List<double>(),
                           k_list = new List<double>();
         double n;
-        double clone;
+        double sign;
         double passX;
         double tol_set = 10.322000000000003;
 
@@ -42,13 +42,13 @@ namespace Porcupine.Core.AngleComputations
                 var get_ang = x_angles[j];
                 if (get_ang >= 0)
                 {
-                    // clone holds the sign of the bend. Zero counts as positive.
-                    clone = 1.0;
+                    // Zero counts as positive.
+                    sign = 1.0;
                     n = get_ang + tol_set;
                 }
                 else
                 {
-                    clone = -1.0;
+                    sign = -1.0;
                     n = get_ang - tol_set;
 
                 }
@@ -124,7 +124,7 @@ namespace Porcupine.Core.AngleComputations
 
                     }
                 }
-                var c_k = tool_got * clone;
+                var c_k = tool_got * sign;
                 k_list.Add(c_k);
                 // Negates the total. For example, 40 gives -(40 + 10.322 + 22.2) = -72.522.
                 passX = -1.0 * (n + c_k);

@@ -87,31 +87,26 @@ namespace Porcupine.Core.AngleComputations
                     Vector3d b_loc =  linesB[i].PointAt(1)-linesB[i].PointAt(0);
                 
                     // first-extend (by simulated length), then trim (by actual length)
-                    Curve extensionCurveA = linesA[i].ToNurbsCurve().Extend(CurveEnd.End, b_length,CurveExtensionStyle.Line) as Curve;
+                    Curve extensionCurveA = linesA[i].ToNurbsCurve().Extend(CurveEnd.End, b_length,CurveExtensionStyle.Line);
                     Curve trimmed = extensionCurveA.Trim(CurveEnd.Start, a_length);
                     y_rot.Add(trimmed);
                     CurveSide estimated_side = new CurveSide(linesA[i].ToNurbsCurve(), b_middles[i], a_planes[i]);
-                    estimated_side.EstimateSie(linesA[i].ToNurbsCurve(), b_middles[i], a_planes[i]);
+                    estimated_side.EstimateSide(linesA[i].ToNurbsCurve(), b_middles[i], a_planes[i]);
                     int side = estimated_side.side;
                     sides.Add(side);
 
                     // The unsigned angle between the segment directions, signed by the side (+1 or
                     // -1), so a left or right bend changes the sign.
-                    double degree = Vector3d.VectorAngle(a_loc, b_loc) * side;
-                    // The value is in degrees even though it is named y_degree, and it goes into
-                    // x_angles.
-                    double y_degree = RhinoMath.ToDegrees(degree);
-                    x_angles.Add(y_degree);
-                    GeometryBase extendedcrv = trimmed;
-
+                    double angle = Vector3d.VectorAngle(a_loc, b_loc) * side;
+                    double x_degree = RhinoMath.ToDegrees(angle);
+                    x_angles.Add(x_degree);
                     Line new_a_line = Line.Unset;
                     // Whatever kind of curve the extend and trim give (a PolyCurve, a NurbsCurve or
                     // a LineCurve), its ends set new_a_line.
-                    if (extendedcrv is Curve)
+                    if (trimmed != null)
                         {
-                            Curve crvPolyCurve = (Curve)extendedcrv;
-                            Point3d start = crvPolyCurve.PointAtStart;
-                            Point3d end = crvPolyCurve.PointAtEnd;
+                            Point3d start = trimmed.PointAtStart;
+                            Point3d end = trimmed.PointAtEnd;
                             Line line = new Line(start, end);
                             new_a_line = line;
 
@@ -119,7 +114,7 @@ namespace Porcupine.Core.AngleComputations
                     // Rotates the previous segment about its end point by the negated signed
                     // angle. With the default Z axis this takes out the in-plane bend before the
                     // out-of-plane angle is measured.
-                    Transform rotation_a = Transform.Rotation(degree * -1, linesA[i].PointAt(1));
+                    Transform rotation_a = Transform.Rotation(angle * -1, linesA[i].PointAt(1));
                     new_a_line.Transform(rotation_a);
                     new_lines.Add(new_a_line);
                 }
@@ -127,9 +122,9 @@ namespace Porcupine.Core.AngleComputations
                 {
                     var each_a_line = new_lines[i];
                     var each_b_line = copyB[i];
-                    Line_Line_Frame ffb = new Line_Line_Frame(each_a_line, each_b_line);
-                    ffb.computeFrame(each_a_line, each_b_line);
-                    var frame_f = ffb.Frame;
+                    Line_Line_Frame lineFrame = new Line_Line_Frame(each_a_line, each_b_line);
+                    lineFrame.computeFrame(each_a_line, each_b_line);
+                    var frame_f = lineFrame.Frame;
                     planes.Add(frame_f);
                     Vector3d v1 = ComputeVecs.ComputeVec(each_a_line);
                     Vector3d v2 = ComputeVecs.ComputeVec(each_b_line);

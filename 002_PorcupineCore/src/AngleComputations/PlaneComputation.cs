@@ -35,7 +35,7 @@ namespace Porcupine.Core.AngleComputations
         public void Compute()
         {
             List<Plane> planes_1 = new List<Plane>();
-            double remover = 90;
+            double quarter_turn = 90;
             List<double> z_diffs = fab.z_differences;
             var id_lens = fab.lengths;
             var id_slideOut = fab.slideOut;
@@ -55,12 +55,12 @@ namespace Porcupine.Core.AngleComputations
                     x_angle[i] = x_angle[i] - alignment;
                     // A negative bend gives the slide-out plane a +90 degree turn, and a positive
                     // bend gives -90. This assumes rotations lines up with id_slideOut by index.
-                    rotations.Add(remover);
+                    rotations.Add(quarter_turn);
                 }
                 else
                 {
                     x_angle[i] = x_angle[i] + alignment;
-                    rotations.Add(remover * -1);
+                    rotations.Add(quarter_turn * -1);
                 }
             }
 
@@ -75,7 +75,6 @@ namespace Porcupine.Core.AngleComputations
             }
             for (int i = 0; i < y_angle.Count; i++)
             {
-                var save_big = y_angle[i];
                 // A zero height difference becomes NaN. NaN < 0 is false, so a zero difference
                 // takes the negated branch.
                 if (z_diffs[i] == 0)
@@ -94,24 +93,15 @@ namespace Porcupine.Core.AngleComputations
 
             }
 
-            List<Vector3d> past_vecs = new List<Vector3d>();
-            List<Point3d> past_orig = new List<Point3d>();
             List<Plane> pln_holder = new List<Plane>();
             for (int i = 0; i < planes_1.Count; i++)
             {
 
                 var pln_first = planes_1[i];
                 var pln_firstYaxis = pln_first.YAxis;
-                var pln_firstOrigin = pln_first.Origin;
-                var base_orig = pln_firstOrigin;
                 var rotateY = y_angle[i];
-                // past_vec is the plane's Y axis scaled by the angle. The rotation is about the Y
-                // axis itself, so the sign of the angle alone sets the direction.
-                var past_vec = rotateY * pln_firstYaxis;
-                pln_firstOrigin = pln_firstOrigin + past_vec;
-                past_orig.Add(base_orig);
-                var pt_to_orgin_vec = pln_firstOrigin - base_orig;
-                var save_rot_angle = rotateY;
+                // The rotation is about the plane's own Y axis, so the sign of the angle alone sets
+                // the direction.
                 pln_first.Rotate(RhinoMath.ToRadians(rotateY), pln_firstYaxis);
                 pln_holder.Add(pln_first); //future saves
             }
@@ -119,9 +109,9 @@ namespace Porcupine.Core.AngleComputations
             double set_y = 0;
             // Sideways offset is half the tool size plus a clearance that depends on the tool. For
             // example, size 32 gives 18.3.
-            if (toolSize == 32)
+            if (toolSize == (int)RodSettings.Tools.Tool_32)
             { set_y = toolSize /2 +2.3; }
-            else if (toolSize == 18)
+            else if (toolSize == (int)RodSettings.Tools.Tool_18)
             { set_y = toolSize / 2 + 2.0; }
             else
             { set_y = toolSize / 2 + 2.1;
@@ -137,8 +127,6 @@ namespace Porcupine.Core.AngleComputations
                 backup_pln.Add(pln);
             }
 
-            List<double> offs_list = new List<double>();
-            DataTree<double> points = new DataTree<double>();
             DataTree<Plane> y_endplanes = new DataTree<Plane>();
             // Each bend is split into 3 steps, and the start value at index 0 is skipped, so each
             // branch gets 3 planes, from the first step up to the full bend.
@@ -154,7 +142,6 @@ namespace Porcupine.Core.AngleComputations
                 for (int j = 1; j < _data.Count; j++)
                 {
                     var data = _data[j];
-                    points.Add(data, path);
                     Plane current_backup = backup_pln[i];
                     // Each copy is rotated about its own normal by the cumulative angle, starting
                     // from the translated plane.
@@ -168,12 +155,7 @@ namespace Porcupine.Core.AngleComputations
             int count = backup_pln.Count;
 
 
-            DataTree<Plane> pre_y_tool_planes = new DataTree<Plane>();
-            DataTree<Plane> og_y_tool_planes = new DataTree<Plane>();
-            DataTree<Plane> y_ee_xplanes = new DataTree<Plane>();
-            DataTree<double> extraTop_to_tableDatatrees = new DataTree<double>();
             DataTree<Plane> at_table_from_top_planes = new DataTree<Plane>();
-            DataTree<Plane> at_table_planes = new DataTree<Plane>();
             GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> ghg = new GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
 
             var rodOffset = fab.Bending_offset;
@@ -186,48 +168,37 @@ namespace Porcupine.Core.AngleComputations
                 Plane tool_plane = backup_pln[i];
                 Vector3d tool_plane_Zaxis = tool_plane.Normal;
                 for_plane.Translate(tool_plane_Zaxis * rodOffset);
-                pre_y_tool_planes.Add(for_plane);
 
 
                 Plane current_backup = backup_pln[i];
-                og_y_tool_planes.Add(current_backup, path);
 
-                object casted_tool = for_plane;
-                object casted_backup = current_backup;
                 // Per branch, the order is: the tool plane raised by the bending offset, then the
                 // plane that was not raised, then the bend steps, the table plane, and then the
                 // lifted planes.
-                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(casted_tool), path);
-                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(casted_backup), path);
+                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(for_plane), path);
+                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(current_backup), path);
 
             }
-            pre_y_tool_planes.Graft(true);
-            og_y_tool_planes.Graft(true);
-            y_ee_xplanes = y_endplanes;
-            for (int i = 0; i < y_ee_xplanes.BranchCount; i++)
+            for (int i = 0; i < y_endplanes.BranchCount; i++)
             {
-                List<Plane> branches = y_ee_xplanes.Branches[i];
-                GH_Path path = y_ee_xplanes.Paths[i];
+                GH_Path path = y_endplanes.Paths[i];
 
                 for (int j = 0; j < sub_segment; j++)
                 {
-                    object casted_plane;
-                    casted_plane = y_ee_xplanes[path, j];
-                    ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(casted_plane), path);
+                    ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(y_endplanes[path, j]), path);
                 }
             }
 
-            for (int i = 0; i < y_ee_xplanes.BranchCount; i++)
+            for (int i = 0; i < y_endplanes.BranchCount; i++)
             {
                 GH_Path path = new GH_Path(i);
                 // The last step, at the full bend, is moved back along world X by the segment
                 // length.
-                Plane to_translate = y_ee_xplanes[path, sub_segment - 1];
+                Plane to_translate = y_endplanes[path, sub_segment - 1];
                 double offset = id_lens[i];     //off using f-d plane
                 Vector3d pre_translate = Vector3d.XAxis * offset*-1;
                 to_translate.Translate(pre_translate);
-                object casted_plane = to_translate;
-                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(casted_plane), path);
+                ghg.Append(Grasshopper.Kernel.GH_Convert.ToGoo(to_translate), path);
                 at_table_from_top_planes.Add(to_translate, path);
 
             }
@@ -242,23 +213,11 @@ namespace Porcupine.Core.AngleComputations
                 { current_end.Rotate(RhinoMath.ToRadians(lift_offseting), current_end.Normal); }
                 else
                 { current_end.Rotate(RhinoMath.ToRadians(lift_offseting *-1), current_end.Normal); }
-                object casted_plane = current_end;
-                ghg.Append(GH_Convert.ToGoo(casted_plane), path);
-                at_table_planes.Add(current_end, path);
+                ghg.Append(GH_Convert.ToGoo(current_end), path);
 
                 Vector3d final_bending = current_end.Normal *rodOffset;
                 current_end.Translate(final_bending);
-                object cast_plane = current_end;
-                ghg.Append(GH_Convert.ToGoo(cast_plane), path);
-                at_table_planes.Add(current_end, path);
-            }
-
-
-            GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> oktest = new GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
-            int Count = at_table_planes.BranchCount;
-            for (int i = 0; i < 2; i++)
-            {
-                GH_Path path = new GH_Path(i);
+                ghg.Append(GH_Convert.ToGoo(current_end), path);
             }
 
             kuka_planes = Utils.Tools.StructureToDataTree(ghg);

@@ -263,7 +263,6 @@ namespace Porcupine.Core.Utils
       for (int i = 0; i < crv.BranchCount; i++)
       {
         GH_Path path = new GH_Path(i);
-        List<Curve> branch = crv.Branch(i);
         Curve c = crv[path, 0];
         crvList.Add(c, path);
       }
@@ -276,7 +275,7 @@ namespace Porcupine.Core.Utils
       {
         Curve c = crvList[new GH_Path(i), 0];
         List<Curve> branch = crv.Branch(i);
-        double[] t = (double[])c.DivideByCount(10, true);
+        double[] t = c.DivideByCount(10, true);
         double tMin = t[0];
         Point3d pOut = c.PointAt(tMin);
         double z = pOut.Z;
@@ -444,7 +443,7 @@ namespace Porcupine.Core.Utils
     /// <summary>
     /// On any early return, side keeps its previous value.
     /// </summary>
-    public void EstimateSie(Curve Curve, Point3d Point, Plane Frame)
+    public void EstimateSide(Curve Curve, Point3d Point, Plane Frame)
     {
       if (Curve is null) { return; }
       //Find the side of the Curve the Point is on. 
