@@ -91,20 +91,17 @@ namespace Porcupine.Bending
             if (!DA.GetData(4, ref r)) { return; }
             
 
-            List<Curve> arc_list = new List<Curve>();
-            List<Curve> line_list = new List<Curve>();
+            List<Curve> arc_list;
+            List<Curve> line_list;
 
             // The polyline is split into fillet arcs and straight runs, in the order of its
             // segments.
             ComputeArcs(p, r,out arc_list, out line_list);
 
-            List<Curve> filleted_crvs = arc_list;//curved segmants
-            List<Curve> line_crvs = line_list;
-
             List<Curve> goodLen = new List<Curve>();
             List<Curve> wrongLen = new List<Curve>();
 
-            foreach(Curve l in line_crvs)
+            foreach(Curve l in line_list)
             {
                 // Straight parts shorter than 35 are marked as too short to fabricate.
                 if (l.GetLength() < 35)//check resulted line segmant length 
@@ -123,9 +120,9 @@ namespace Porcupine.Bending
             List<Curve> goodList = new List<Curve>();
             List<Curve> wrongList = new List<Curve>();
 
-            for (int i = 0; i < filleted_crvs.Count; ++i)
+            for (int i = 0; i < arc_list.Count; ++i)
             {
-                Curve crv = filleted_crvs[i];
+                Curve crv = arc_list[i];
                 // Arc i is paired with x[i], so the angle order must follow the order of the
                 // fillet arcs.
                 double ang = x[i];
@@ -150,18 +147,13 @@ namespace Porcupine.Bending
             _t = t;
             _r = r;
 
-            var FG = System.Drawing.Color.FromArgb(230, 228, 226);
-            var WE = System.Drawing.Color.FromArgb(150, 15, 0);
-            var WE1 = System.Drawing.Color.FromArgb(255, 13, 0);
-            var GE1 = System.Drawing.Color.FromArgb(0, 115, 255);
-
             wrongLenC = wrongLen;
             goodLenC = goodLen;
-            _wrong = WE1;
-            _good = GE1;
+            _wrong = System.Drawing.Color.FromArgb(255, 13, 0);
+            _good = System.Drawing.Color.FromArgb(0, 115, 255);
             good_segments = goodList;
             wrong_segments = wrongList;
-            line_seg = line_crvs;
+            line_seg = line_list;
             // The angles and curve are stored last. DrawViewportMeshes only checks these two, so
             // the other fields must be set whenever they are.
             angles = x;
@@ -265,9 +257,9 @@ namespace Porcupine.Bending
 
             List<string> newangs = new List<string>();
 
-            foreach(double anlge in angles)
+            foreach(double angle in angles)
             {
-                var am = Math.Abs(anlge);
+                var am = Math.Abs(angle);
                 // The label shows the angle between the segments. An x angle of -30 is shown as
                 // 150.
                 string ang = Math.Round(180 - am, 1).ToString();

@@ -49,13 +49,6 @@ namespace Porcupine.Bending
         }
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            // fetch documnet tolerance
-            double tol = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
-            // The angle tolerance and target length are read but not passed on; the rebuild uses
-            // only the input geometry.
-            double angleTol = RhinoDoc.ActiveDoc.ModelAngleToleranceDegrees;
-            double targetLength = 35;
-
             Polyline pline;
 
             // Accepts any GeometryBase rather than a Curve, so non-curve geometry reaches the
@@ -66,14 +59,11 @@ namespace Porcupine.Bending
                 return;
 
             // init solver
-            Core.Utils.CurveRebuilder BC = new CurveRebuilder(crv);
-            // The geometry is given to both the constructor and Rebuild; pline and lengths are
-            // read only after Rebuild has run.
-            BC.Rebuild(crv);
-            pline = BC.pline;
-
-            // This copy of the segment lengths is not sent to any output.
-            List<double> lines_length = new List<double>(BC.lengths);
+            Core.Utils.CurveRebuilder rebuilder = new CurveRebuilder(crv);
+            // The geometry is given to both the constructor and Rebuild; pline is read only after
+            // Rebuild has run.
+            rebuilder.Rebuild(crv);
+            pline = rebuilder.pline;
 
             // send data out
             DA.SetDataList(0, pline.GetSegments());

@@ -50,12 +50,9 @@ namespace Porcupine.Bending
             // example a first segment of 200.04 gives 325.
             string rod_first_material = (Math.Round(settings.first_line.Length, 1) + 125).ToString();
             string tool = settings.tools.ToString();
-            int int_Tool = settings.tools;
-            (int,int) tool_Diam_Rotula = settings.ToolSelection(int_Tool);
+            (int,int) tool_Diam_Rotula = settings.ToolSelection(settings.tools);
             // The bend count equals the number of slideOut entries.
             string amount_Bend = settings.slideOut.Count.ToString();
-            // Read but not used in the summary.
-            List<double> lengths = settings.lengths;
 
             // kuka type
             string kuka_type = "KR60L30/HA";

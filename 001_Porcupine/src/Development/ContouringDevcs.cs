@@ -141,7 +141,6 @@ namespace Porcupine.Development
 
 
             //unpack settings and shape dimensions for later 
-            double offs = settings.offset;
             bool if_add_branch = settings.tool_axis_offset;
 
             //compute vector of movement and bounding box dimensions
@@ -155,18 +154,6 @@ namespace Porcupine.Development
             geo = geo.Duplicate();
             geo.Translate(moveVec);
 
-            if (geo is Mesh)
-            {
-                geo = geo as Mesh;
-
-            }
-
-            else
-            {
-
-                geo = geo as Brep;
-            }
-
             // The box is taken again after the move, so the sweep line is in the new position.
             BoundingBox bbox = geo.GetBoundingBox(false);
             Line sweep = bbox.GetEdges()[11];
@@ -178,9 +165,6 @@ namespace Porcupine.Development
 
 
 
-            //some vectors for tool orientation
-            Vector3d wd_z = new Vector3d(0, 0, -1);
-            wd_z.Unitize();
             //Create a tree of Curves for Curve Contouring
             DataTree<Curve> crvTree = new DataTree<Curve>();
             List<Curve> crvlist = new List<Curve>();
@@ -257,7 +241,6 @@ namespace Porcupine.Development
                     }
                 }
             }
-            DataTree<Curve> controlTree = new DataTree<Curve>();
             // All curves are flattened into branch 0. Their item index i is what the grouping
             // indices refer to.
             DataTree<Curve> flatTree = new DataTree<Curve>(crvs);
@@ -296,7 +279,6 @@ namespace Porcupine.Development
             // flatTree indices for each group.
             Tools.PointGroup(avrgPtTree, group_dist, ref crv_center, ref idxTree); //Group closest curves
 
-            List<double> crvT = new List<double>();
             //Sort the group pairs in every branch
             for (int i = 0; i < idxTree.BranchCount; i++)
             {
@@ -320,7 +302,6 @@ namespace Porcupine.Development
 
             //Divide created curves into equal amount of divisions for corresponding segments
             DataTree<Plane> planesTree = new DataTree<Plane>();
-            DataTree<Point3d> pointsTree = new DataTree<Point3d>();
 
             DataTree<Curve> neworCrvTree = orderedPaths;
 
@@ -335,7 +316,6 @@ namespace Porcupine.Development
                         if (neworCrvTree.ItemExists(path, l))
                         {
                             Curve curve = neworCrvTree[path, l];
-                            double t = curve.GetLength() / 40;
                             // The distance between points is 5 - dense. Density 1 spaces planes 4
                             // units apart, and density 4 spaces them 1 unit apart.
                             Point3d[] seg = curve.DivideEquidistant(5 - dense);
@@ -374,7 +354,6 @@ namespace Porcupine.Development
                             for (int m = 0; m <nrCount; m++)
                             {
                                 double pnt = 0.0;
-                                pnt *= dense;
                                 Point3d ptpt = new Point3d(nurbs.Points[m].X, nurbs.Points[m].Y, nurbs.Points[m].Z);
                                 // Each control point is projected onto the curve, so the plane
                                 // origins lie on the fitted curve.

@@ -167,11 +167,11 @@ namespace Porcupine.Forming
                     gSurface.ClosestPoint(p, out u, out v);
 
                     // Getting gau
-                    SurfaceCurvature crv = gSurface.CurvatureAt(u, v);
-                    gaus[i] = crv.Gaussian;
+                    SurfaceCurvature curvature = gSurface.CurvatureAt(u, v);
+                    gaus[i] = curvature.Gaussian;
                     // Reading max and min
-                    if (crv.Gaussian > _max) _max = crv.Gaussian;
-                    if (crv.Gaussian < _min) _min = crv.Gaussian;
+                    if (curvature.Gaussian > _max) _max = curvature.Gaussian;
+                    if (curvature.Gaussian < _min) _min = curvature.Gaussian;
                 }
 
                 // Rebuilding Gaussian - easier for mapping

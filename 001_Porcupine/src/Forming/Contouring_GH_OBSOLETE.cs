@@ -111,7 +111,6 @@ namespace Porcupine.Forming
         return;
       }
       //from the fabrications settings take center point and move 
-      double toolDist = settings.offset;
       bool zAxisOffset = settings.tool_axis_offset;
       // Half the height of the bounding box, taken from edge 11, which is used here as a vertical
       // edge; adding it to the centre Z gives the top-centre of the box.
@@ -125,14 +124,6 @@ namespace Porcupine.Forming
       // Translate moves this copy of the input geometry, so every later bounding box and section
       // is measured after this move.
       geometry.Translate(directionALT);
-      if (geometry is Mesh)
-      {
-        geometry = geometry as Mesh;
-      }
-      else
-      {
-        geometry = geometry as Brep;
-      }
       // The box is taken again after the move so the section planes start at the moved top.
       BoundingBox bakinBOX = geometry.GetBoundingBox(false);
 
@@ -144,12 +135,9 @@ namespace Porcupine.Forming
       bakingDirection.Unitize();
       //generate list of planes
       double numPlanes = Math.Ceiling(edge.Length / STEP_DOWN);
-      List<Plane> planes = new List<Plane>();
-      List<Curve> SectionsOriginal = new List<Curve>();
 
       DataTree<Curve> planeCurves = new DataTree<Curve>();
 
-      Polyline[] pl = new Polyline[0];
       //loops to generate bakingPlanes and create baking geometry 
       for (int i = 0; i < numPlanes; i++)
       {
@@ -158,7 +146,6 @@ namespace Porcupine.Forming
         Point3d plattOrigin = top + (bakingDirection * stepdistance);
         Plane bakingplane = Plane.WorldXY;
         bakingplane.Origin = plattOrigin;
-        planes.Add(bakingplane);
 
         // Each level gets its own branch, numbered by the level index.
         GH_Path path = new GH_Path(i);
@@ -200,23 +187,6 @@ namespace Porcupine.Forming
       DataTree<Curve> rawSection = new DataTree<Curve>();
       DataTree<Curve> seperatedCurves = new DataTree<Curve>();
 
-
-      // A and hasNull are filled here but not read anywhere after this loop.
-      int[] A = new int[rawCurve.BranchCount];
-      bool hasNull = false;
-      for (int i = 0; i < rawCurve.BranchCount; i++)
-      {
-        GH_Path path = new GH_Path(i);
-        for (int j = 0; j < rawCurve.Branch(i).Count; j++)
-        {
-          if (rawCurve.ItemExists(path, j))
-          {
-            if (j > 0) { hasNull = true; }
-            else { hasNull = false; }
-          }
-          //if item exists at that point
-        }
-      }
 
       DataTree<Curve> dataFinal = new DataTree<Curve>();
       for (int i = 0; i < rawCurve.BranchCount; i++)
@@ -273,7 +243,6 @@ namespace Porcupine.Forming
       // each group.
       Tools.PointGroup(sortedPtsTree, GROUP_DISTANCE, ref groupedPointTree, ref indexTree);
       //short the list of curves to close as suricly as possible
-      List<Double> shortListOfCurves = new List<double>();
       for (int i = 0; i < indexTree.BranchCount; i++)
       {
         GH_Path path = new GH_Path(i);
@@ -308,7 +277,6 @@ namespace Porcupine.Forming
       }
       //
       DataTree<Plane> dataPlanes = new DataTree<Plane>();
-      DataTree<Point3d> dividingPoints = new DataTree<Point3d>();
       DataTree<Curve> parameterCurves = dataFinal;    // This is the curve for dividing !!
       if (TYPE == 0)
 
@@ -321,7 +289,6 @@ namespace Porcupine.Forming
             if (parameterCurves.ItemExists(path, j))
             {
               Curve c = parameterCurves[path, j];
-              double distribution = c.GetLength() / 40;
               // The point spacing is 5 - DENSE, and DENSE is limited to 1..4, so the spacing runs
               // from 4 down to 1; a higher density gives closer points.
               Point3d[] pts = c.DivideEquidistant(5 - DENSE);
@@ -355,9 +322,6 @@ namespace Porcupine.Forming
               for (int ptCount = ncf.Points.Count, k = 0; k < ptCount; k++)
               {
                 double t = 0;
-                // t is zero here, so this multiplication has no effect, and ClosestPoint then
-                // overwrites t.
-                t *= DENSE;
                 Point3d pt = new Point3d(ncf.Points[k].X, ncf.Points[k].Y, ncf.Points[k].Z);
                 // The control points lie off the curve, so each one is projected back onto the
                 // fitted curve to place its plane.

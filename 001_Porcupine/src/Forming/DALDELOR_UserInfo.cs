@@ -45,16 +45,16 @@ namespace Porcupine.Forming
     //actual component solving AKA METHOD
     protected override void SolveInstance(IGH_DataAccess DA)
     {
-      DALDELOR_Settings userInfo = null;
-      if (!DA.GetData(0, ref userInfo)) { return; }
+      DALDELOR_Settings settings = null;
+      if (!DA.GetData(0, ref settings)) { return; }
 
       // limit holds the sheet size and GeometrySize holds the minimum material size, matching
       // lines 2 and 3 of the printout.
-      string limit = userInfo.limit.ToString();
-      string size = userInfo.GeometrySize;
-      int tool = userInfo.tool;
+      string limit = settings.limit.ToString();
+      string size = settings.GeometrySize;
+      int tool = settings.tool;
       // The tool number is looked up in the settings to get its diameter for the printout.
-      double fiTool = userInfo.ToolSelection(tool);
+      double fiTool = settings.ToolSelection(tool);
 
       string kuka = "KR60L30/HA";
 

@@ -51,7 +51,7 @@ namespace Porcupine.Forming
 
 
 
-      DataTree<Curve> crvToShift = new DataTree<Curve>();
+      DataTree<Curve> sectionCurves = new DataTree<Curve>();
 
       //paths and its content
       for (int i = 0; i < sections.Branches.Count; i++)
@@ -68,16 +68,15 @@ namespace Porcupine.Forming
             // a curve is skipped.
             if (!GH_Convert.ToGHCurve_Primary(item, ref crvTemp)) { continue; }
             Curve crv = crvTemp.Value;
-            crvToShift.Add(crv, Bpath);
+            sectionCurves.Add(crv, Bpath);
 
           }
         }
       }
 
       //move on COLOR IMPLEMENTATION
-      var origSections = crvToShift;
       List<double> listOfColors = new List<double>();
-      for (int i = 0; i < origSections.BranchCount; i++)
+      for (int i = 0; i < sectionCurves.BranchCount; i++)
       {
         listOfColors.Add(i);
       }
@@ -95,11 +94,11 @@ namespace Porcupine.Forming
         GH_Path tempPath = new GH_Path(i);
         //remapped color from HUE difference 
         ColorHSL colorHNew = new ColorHSL(1, tempRemap[i], 1, 0.5);
-        System.Drawing.Color aqua = colorHNew;
-        colorsTree.Add(aqua, tempPath);
+        System.Drawing.Color color = colorHNew;
+        colorsTree.Add(color, tempPath);
       }
       colors = colorsTree;
-      colorCurves = origSections;
+      colorCurves = sectionCurves;
       thickness = 2;
     }//--------------------------------------------------
 

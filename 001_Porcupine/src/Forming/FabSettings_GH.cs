@@ -133,11 +133,10 @@ namespace Porcupine.Forming
       DALDELOR_Settings settingsForFab = new DALDELOR_Settings(default_manual, center_point, tool, bakingGeo, size_min, offest, toolOffset);
 
       //check max size
-      bool isMaterialCorrect = settingsForFab.SizeCalculation(bakingGeo, size_min);
-      // A true result from SizeCalculation is treated as the geometry being too big for the sheet.
-      if (isMaterialCorrect)
+      bool isTooBig = settingsForFab.SizeCalculation(bakingGeo, size_min);
+      if (isTooBig)
       {
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Your geometry is too big,forget all that stuff, find a rich girl and marry her " + sizeText.ToString());
+        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Your geometry is too big,forget all that stuff, find a rich girl and marry her " + sizeText);
       }
       if (offest > 200)
       {

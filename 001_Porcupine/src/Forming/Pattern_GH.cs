@@ -121,14 +121,6 @@ namespace Porcupine.Forming
             //build a List<> of curves that will generate planes on it
             List<Curve> curvesP = new List<Curve>();
 
-            if(shape is Mesh)
-            {
-                shape = shape as Mesh;
-            }
-            else
-            {
-                shape = (Brep)shape;
-            }
             for (int i = 0; i < curves.Count; i++)
             {
 
