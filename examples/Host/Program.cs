@@ -18,7 +18,7 @@ static class Program
 {
   static void Main(string[] args)
   {
-    string gha = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../001_Porcupine/bin/Debug/net48/Porcupine.gha"));
+    string gha = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../Porcupine/bin/Debug/net48/Porcupine.gha"));
     // Like Grasshopper, resolve the plug-in's own dependencies from its folder.
     AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
     {
