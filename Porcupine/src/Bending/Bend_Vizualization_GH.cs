@@ -162,7 +162,7 @@ namespace Porcupine.Bending
 
 
         //fillet the curve corners and split the result into arcs and straight segments
-        public void ComputeArcs(Curve x,double r, out List<Curve> arc_List, out List<Curve> line_list)
+        public void ComputeArcs(Curve polyline,double r, out List<Curve> arc_List, out List<Curve> line_list)
         {
 
             List<Curve> arcs = new List<Curve>();
@@ -174,7 +174,7 @@ namespace Porcupine.Bending
 
             // Each corner is replaced by an arc of radius r, using the document absolute and angle
             // tolerances.
-            Curve seg = Curve.CreateFilletCornersCurve(x, r, tol, angle_tol);
+            Curve seg = Curve.CreateFilletCornersCurve(polyline, r, tol, angle_tol);
             // A radius too large for the segments gives no filleted curve.
             if (seg == null)
             {

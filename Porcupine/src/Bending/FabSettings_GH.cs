@@ -66,8 +66,6 @@ namespace Porcupine.Bending
             int tools = 0;
             double rod_tool = 0;
             double tool_offset = 0;
-            // Declared but never passed to RodSettings.
-            Point3d stock_loc = Point3d.Unset;
             Plane bend_plane = Plane.Unset;
 
             // get data

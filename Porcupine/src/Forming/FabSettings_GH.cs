@@ -65,7 +65,7 @@ namespace Porcupine.Forming
       bool default_manual = false;
       GeometryBase bakingGeo = null;
       string sizeText = null;
-      double offest = 0;
+      double offset = 0;
       Point3d presetPoint = Point3d.Unset;
       bool toolOffset = false;
       Vector3d baseMove = Vector3d.Unset;
@@ -75,7 +75,7 @@ namespace Porcupine.Forming
       if (!DA.GetData(2, ref tool)) { return; }
       if (!DA.GetData(3, ref bakingGeo)) { return; }
       if (!DA.GetData(4, ref sizeText)) { return; }
-      if (!DA.GetData(5, ref offest)) { return; }
+      if (!DA.GetData(5, ref offset)) { return; }
       if (!DA.GetData(6, ref toolOffset)) { return; }
       if (!DA.GetData(7, ref baseMove)) { return; }
 
@@ -130,7 +130,7 @@ namespace Porcupine.Forming
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "The value should be text in format f.e 600x400 or 600/400 or int value that represents smaller side of your sheet");
         return;
       }
-      DALDELOR_Settings settingsForFab = new DALDELOR_Settings(default_manual, center_point, tool, bakingGeo, size_min, offest, toolOffset);
+      DALDELOR_Settings settingsForFab = new DALDELOR_Settings(default_manual, center_point, tool, bakingGeo, size_min, offset, toolOffset);
 
       //check max size
       bool isTooBig = settingsForFab.SizeCalculation(bakingGeo, size_min);
@@ -138,11 +138,11 @@ namespace Porcupine.Forming
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Your geometry is too big,forget all that stuff, find a rich girl and marry her " + sizeText);
       }
-      if (offest > 200)
+      if (offset > 200)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "don't ovedro with the offset");
       }
-      else if (offest < 0)
+      else if (offset < 0)
       {
         // This error does not stop the run, so a negative offset is still passed on.
         AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "offset must be grater than 0");
