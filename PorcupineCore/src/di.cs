@@ -115,7 +115,6 @@ namespace Porcupine.Core
 
     private Point3d rod_bend_Point = new Point3d(895.28, 969.95, 643.7);
     private Plane rod_Plane = new Plane(new Point3d(895.28, 969.95, 643.7), Vector3d.XAxis, Vector3d.YAxis);
-    private Vector3d moveDirection = new Vector3d(-1, 0, 0);
     public List<Point3d> bendPoints = new List<Point3d>();
     public List<Point3d> slideOut = new List<Point3d>();
     public List<double> lengths = new List<double>();

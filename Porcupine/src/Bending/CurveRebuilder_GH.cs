@@ -2,7 +2,6 @@ using Grasshopper.Kernel;
 using Porcupine.Core;
 using Porcupine.Core.Utils;
 using Porcupine.Properties;
-using Rhino;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
